@@ -1,0 +1,14 @@
+using UnityEngine;
+
+
+
+public class PhaseZeroUI : MonoBehaviour {
+
+  /// <summary>
+  /// Has no effect.
+  /// </summary>
+  public void OnStartButtonClicked() {
+
+  }
+
+}
