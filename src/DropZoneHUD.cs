@@ -115,8 +115,8 @@ public class PlayerCarDeployButtons : MonoBehaviour {
     
     public void UpdateAll(DropZoneGamePhaseZero dropZoneGamePhaseZero) {
         foreach (KeyValuePair<Car.CarType, CarDeployButton> carDeployButtonPair in CarDeployButtons) {
-            // NONE has no count entry, so no count is looked up for it.
-            if (carDeployButtonPair.Key == Car.CarType.NONE) {
+            // Undef (random) has no count entry, so no count is looked up for it.
+            if (carDeployButtonPair.Key == Car.CarType.Undef) {
                 continue;                
             }
             carDeployButtonPair.Value.SetNumberOfCars (dropZoneGamePhaseZero.NumberOfCarsToCreate[PlayerIndex][carDeployButtonPair.Key]);
@@ -124,9 +124,9 @@ public class PlayerCarDeployButtons : MonoBehaviour {
 
         if (dropZoneGamePhaseZero.CanCreateNewCar(PlayerIndex)) {
             foreach (KeyValuePair<Car.CarType, CarDeployButton> carDeployButtonPair in CarDeployButtons) {
-                // While a new car can be created, the NONE button is always enabled. Typed buttons
+                // While a new car can be created, the Undef button is always enabled. Typed buttons
                 // are enabled only with a count above zero.
-                if (carDeployButtonPair.Key == Car.CarType.NONE) {
+                if (carDeployButtonPair.Key == Car.CarType.Undef) {
                     carDeployButtonPair.Value.SetActive(true);
                     continue;                
                 }
@@ -134,7 +134,7 @@ public class PlayerCarDeployButtons : MonoBehaviour {
             }
         }
         else {
-            // When no new car can be created, every button, NONE included, is disabled.
+            // When no new car can be created, every button, Undef included, is disabled.
             foreach (KeyValuePair<Car.CarType, CarDeployButton> carDeployButtonPair in CarDeployButtons) {
                 carDeployButtonPair.Value.SetActive (false);
             }

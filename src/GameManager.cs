@@ -1,10 +1,7 @@
 using UnityEngine;
-using Extensions;
 using Zalronex.Core;
 using System.Collections.Generic;
-using Zalronex.Network;
 using System;
-using Zalronex.State;
 
 /// <summary>
 /// With this class you can manage the game.

@@ -403,12 +403,12 @@ public class GarageScript : MonoBehaviour {
             {
                 // Selected colours are a light tint with a full-white icon. The others are dimmer,
                 // with a grey icon.
-                ColumnButtons[i].GetComponentInChildren<Text>().color = new Color(0.914f,0.714f,0.537f,1.0f);
+                ColumnButtons[i].GetComponentInChildren<Text>(true).color = new Color(0.914f,0.714f,0.537f,1.0f);
                 ColumnButtons[i].transform.Find("CarIcon").GetComponent<Image>().color = Color.white;
             }
             else
             {
-                ColumnButtons[i].GetComponentInChildren<Text>().color = new Color(0.663f,0.541f,0.431f,1.0f);
+                ColumnButtons[i].GetComponentInChildren<Text>(true).color = new Color(0.663f,0.541f,0.431f,1.0f);
                 ColumnButtons[i].transform.Find("CarIcon").GetComponent<Image>().color = new Color(0.4f,0.4f,0.4f,1.0f);
             }
         }  

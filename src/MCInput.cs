@@ -136,7 +136,7 @@ public class MCInput : Singleton<MCInput>
     /// Navigation is forwarded to the player's HID only while controls are unlocked. An
     /// out-of-range index does nothing.
     /// </summary>
-    public static void UINavigationProceed(EventSystem eventSystem, ref Selectable currentSelectedItem, int playerHIDIndex)
+    public static void UINavigationProceed(EventSystem eventSystem, ref Selectable currentSelectedItem, int playerHIDIndex = 0)
     {
         if (Instance == null)
             return;
@@ -149,7 +149,7 @@ public class MCInput : Singleton<MCInput>
 			hid.UINavigationProceed(eventSystem, ref currentSelectedItem);
     }
 
-    public static bool SetFocus(EventSystem eventSystem, ref Selectable currentSelectedItem, Selectable on, bool invokeEventTrigger, int playerHIDIndex)
+    public static bool SetFocus(EventSystem eventSystem, ref Selectable currentSelectedItem, Selectable on, bool invokeEventTrigger, int playerHIDIndex = 0)
     {
         if (Instance == null)
             return false;
@@ -292,7 +292,7 @@ public class MCInput : Singleton<MCInput>
         }
     }
 
-    public static void SetNumberOfRequiredControls(int val, bool forceShowControllerSupport)
+    public static void SetNumberOfRequiredControls(int val, bool forceShowControllerSupport = false)
     {
         if (Instance)
         {
@@ -469,6 +469,8 @@ public abstract class MCPlayerHID
 {
     public float ZoomInOutaRatio = 1.0f;
     protected int ownerId;
+
+    public enum AvatarEnum { Human, AI, Max }
 
     public MCPlayerHID(int ownerId)
     {

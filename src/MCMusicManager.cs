@@ -623,7 +623,7 @@ public class MCMusicManager : Singleton<MCMusicManager>
 	/// Compares only the requested id with CurrentPlayedMusicID, not whether a source is actually
 	/// audible.
 	/// </summary>
-	public static void PlayIfIsntPlaying(MusicID musicID, bool instant)
+	public static void PlayIfIsntPlaying(MusicID musicID, bool instant = false)
 	{
 		if(IsPlaying(musicID))
 		{

@@ -27,7 +27,7 @@ public class TutorialHUD : MonoBehaviour
     }
 
     // wersja bez limitu czasowego
-    public void Show(GameEvent fromEvent, string newTextTop, string newTextBottom, bool showContinueIndicator = false)
+    public void Show(GameEvent fromEvent, string newTextTop, string newTextBottom = "", bool showContinueIndicator = false)
     {
         TutorialText.ShowInfo newTextTopShowInfo = new TutorialText.ShowInfo(newTextTop);
         TutorialText.ShowInfo newTextBottomShowInfo = new TutorialText.ShowInfo(newTextBottom);

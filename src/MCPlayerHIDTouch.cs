@@ -1,0 +1,370 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Touch screen controls. One finger put down and lifted without moving is a tap, which accepts;
+/// the cursor is the field under the last touch. Two fingers pinch to zoom. There is no axis,
+/// directional, shoulder or menu input and no reject: UI buttons take their taps themselves.
+/// </summary>
+public class MCPlayerHIDTouch : MCPlayerHID
+{
+    // A finger that moves farther than this, in pixels, from where it came down is not tapping.
+    private const float TapMaxMove = 20.0f;
+
+    // The state seen by the last Update, so every query of a frame gives the same answer.
+    private bool fingerDown;
+    private bool fingerWentDown;
+    private bool tapped;
+    // A one-finger gesture is going on; it stops being a tap once it moves or a second finger
+    // joins.
+    private bool tracking;
+    private bool spoiled;
+    private Vector2 gestureStart;
+    private bool hasCursorPosition;
+    private Vector2 cursorPosition;
+    // The distance between two fingers at the last Update, -1 when not pinching.
+    private float pinchDistance = -1.0f;
+    private float pinchChange;
+
+    public MCPlayerHIDTouch(int ownerId) : base(ownerId)
+    {
+        // The pinch is measured in screen heights: spreading two fingers by the whole height of
+        // the screen shrinks the camera size by 10.
+        this.ZoomInOutaRatio = 10.0f;
+    }
+
+    protected virtual int TouchCount()
+    {
+        return Input.touchCount;
+    }
+
+    protected virtual Touch GetTouch(int index)
+    {
+        return Input.GetTouch(index);
+    }
+
+    public override void Update()
+    {
+        int count = TouchCount();
+        fingerWentDown = false;
+        tapped = false;
+        pinchChange = 0.0f;
+
+        if (count >= 2)
+        {
+            float distance = Vector2.Distance(GetTouch(0).position, GetTouch(1).position);
+            if (pinchDistance >= 0.0f)
+            {
+                pinchChange = (distance - pinchDistance) / Screen.height;
+            }
+            pinchDistance = distance;
+            fingerDown = false;
+            tracking = true;
+            spoiled = true;
+            return;
+        }
+        pinchDistance = -1.0f;
+
+        if (count == 0)
+        {
+            fingerDown = false;
+            tracking = false;
+            return;
+        }
+
+        Touch touch = GetTouch(0);
+        if (!tracking)
+        {
+            // A new gesture; one that begins and ends within a frame is a tap too.
+            tracking = true;
+            spoiled = false;
+            gestureStart = touch.position;
+            fingerWentDown = touch.phase == TouchPhase.Began;
+        }
+        if (Vector2.Distance(touch.position, gestureStart) > TapMaxMove)
+        {
+            spoiled = true;
+        }
+        hasCursorPosition = true;
+        cursorPosition = touch.position;
+
+        if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+        {
+            tapped = touch.phase == TouchPhase.Ended && !spoiled;
+            fingerDown = false;
+            tracking = false;
+        }
+        else
+        {
+            fingerDown = true;
+        }
+    }
+
+    public override int AxisLeftRight()
+    {
+        return 0;
+    }
+    public override bool AxisLeft()
+    {
+        return false;
+    }
+    public override bool AxisRight()
+    {
+        return false;
+    }
+    public override int AxisUpDown()
+    {
+        return 0;
+    }
+    public override bool AxisUp()
+    {
+        return false;
+    }
+    public override bool AxisDown()
+    {
+        return false;
+    }
+    public override Vector2 Axes()
+    {
+        return Vector2.zero;
+    }
+    public override Vector2 RawAxes()
+    {
+        return Vector2.zero;
+    }
+    public override float RawXAxis()
+    {
+        return 0.0f;
+    }
+    public override float RawYAxis()
+    {
+        return 0.0f;
+    }
+
+    public override bool ALeftDown()
+    {
+        return false;
+    }
+    public override bool ARightDown()
+    {
+        return false;
+    }
+    public override bool AUpDown()
+    {
+        return false;
+    }
+    public override bool ADownDown()
+    {
+        return false;
+    }
+    public override bool ButtonLeftDown()
+    {
+        return false;
+    }
+
+    public override bool ButtonLeft()
+    {
+        return false;
+    }
+
+    public override bool ButtonRightDown()
+    {
+        return false;
+    }
+
+    public override bool ButtonRight()
+    {
+        return false;
+    }
+
+    public override bool ButtonUpDown()
+    {
+        return false;
+    }
+
+    public override bool ButtonUp()
+    {
+        return false;
+    }
+
+    public override bool ButtonDownDown()
+    {
+        return false;
+    }
+
+    public override bool ButtonDown()
+    {
+        return false;
+    }
+
+    public override float ZoomInOut()
+    {
+        // The camera scales this by the frame time, so the change of this frame is given per
+        // second. Spreading the fingers is positive, which zooms in.
+        if (Time.deltaTime <= 0.0f)
+        {
+            return 0.0f;
+        }
+        return pinchChange / Time.deltaTime;
+    }
+
+    public override bool ButtonNextUnitDown()
+    {
+        return false;
+    }
+    public override bool ButtonNextUnit()
+    {
+        return false;
+    }
+    public override bool ButtonPrevUnitDown()
+    {
+        return false;
+    }
+    public override bool ButtonPrevUnit()
+    {
+        return false;
+    }
+    public override bool ButtonUndoMoveDown()
+    {
+        return false;
+    }
+    public override bool ButtonUndoMove()
+    {
+        return false;
+    }
+    public override bool ButtonLaunchRocketDown()
+    {
+        return false;
+    }
+    public override bool ButtonLaunchRocket()
+    {
+        return false;
+    }
+    public override Field GetCursorPos(Field lastCursorField)
+    {
+        // As for the mouse: no field while the touch is over UI, and onlyFrom is not used.
+        if (!hasCursorPosition || (EventSystem.current != null && EventSystem.current.IsPointerOverGameObject()))
+        {
+            return null;
+        }
+
+        return this.GetFieldFromScreenPosition(cursorPosition);
+    }
+
+    public override void OnCursorOverNewField(Field newCursorField)
+    {
+    }
+
+    public override Field GetCursorPos(Field lastCursorField, List<BoardPosition> onlyFrom)
+    {
+        return GetCursorPos(lastCursorField);
+    }
+
+    private Field GetFieldFromScreenPosition(Vector2 screenPosition)
+    {
+        Vector3 v = screenPosition;
+        // As for the mouse: a point 10 units in front of the camera, and the 2D collider under it.
+        v.z = 10;
+        v = Camera.main.ScreenToWorldPoint(v);
+        RaycastHit2D hit = Physics2D.Raycast(v, Vector2.zero);
+        if (hit)
+            return hit.collider.GetComponent<Field>();
+        else
+            return null;
+    }
+
+#region Menu
+    public override bool PlusButtonDown()
+    {
+        return false;
+    }
+
+    public override bool MinusButtonDown()
+    {
+        return false;
+    }
+
+    public override bool PlusButton()
+    {
+        return false;
+    }
+
+    public override bool MinusButton()
+    {
+        return false;
+    }
+    #endregion
+
+#region EMenu
+    public override bool ButtonLDown()
+    {
+        return false;
+    }
+
+    public override bool ButtonL()
+    {
+        return false;
+    }
+
+    public override bool ButtonRDown()
+    {
+        return false;
+    }
+
+    public override bool ButtonR()
+    {
+        return false;
+    }
+    #endregion
+
+    public override bool ButtonAcceptDown()
+    {
+        return tapped;
+    }
+
+    public override bool ButtonAccept()
+    {
+        return fingerDown;
+    }
+
+    public override bool ButtonPressedDown()
+    {
+        return fingerWentDown;
+    }
+
+    public override bool ButtonPressed()
+    {
+        return fingerDown;
+    }
+
+    public override bool ButtonRejectDown()
+    {
+        return false;
+    }
+
+    public override bool ButtonReject()
+    {
+        return false;
+    }
+
+    public override bool MouseButtonRejectDown()
+    {
+        return false;
+    }
+
+    public override bool MouseButtonReject()
+    {
+        return false;
+    }
+
+    public override bool ButtonNextTurnDown()
+    {
+        return false;
+    }
+
+    public override bool ButtonNextTurn()
+    {
+        return false;
+    }
+}
