@@ -168,7 +168,7 @@ public static class Host
                 output.WriteLine("turn " + game.TurnNumber + ", active player " + game.ActivePlayer.ID + (game.CurrentCar ? ", current car " + Describe(game.CurrentCar) : ""));
             foreach (Car car in game.board.Cars.Where(c => c))
                 output.WriteLine("car " + Describe(car) + " owner " + car.ownerID + " " + car.carType + " HP " + car.CurrentHealth + "/" + car.MaxHealth
-                    + " at " + (int)car.boardPosition.x + " " + (int)car.boardPosition.y + (car.AlreadyMoved ? " moved" : ""));
+                    + " at " + (int)car.boardPosition.x + " " + (int)car.boardPosition.y + (car.Owner == game.ActivePlayer && car.AlreadyMoved ? " moved" : ""));
         }
     }
 

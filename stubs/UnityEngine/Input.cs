@@ -77,6 +77,7 @@ namespace UnityEngine
             held.Clear();
             down.Clear();
             axes.Clear();
+            EndFrameDevices();
         }
 
         internal static void Reset()
@@ -86,6 +87,7 @@ namespace UnityEngine
             up.Clear();
             axes.Clear();
             mousePosition = Vector3.zero;
+            EndFrameDevices();
         }
     }
 

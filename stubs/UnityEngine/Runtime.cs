@@ -10,15 +10,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    /// <summary>Prints to standard error, so that standard output holds only what the host answers.</summary>
     public static class Debug
     {
-        /// <summary>When false, Log prints nothing (errors still do).</summary>
-        public static bool LogEnabled = true;
-
         public static void Log(object message)
         {
-            if (LogEnabled)
-                Console.Out.WriteLine(message);
+            Console.Error.WriteLine(message);
         }
 
         public static void LogError(object message)

@@ -1,0 +1,55 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as host/ does, on a fresh engine with its own PlayerPrefs file, and runs typed
+/// commands; what a command prints and the screen come back as text.
+/// </summary>
+static class Play
+{
+    /// <summary>A new start with a new PlayerPrefs file holding the given key, value pairs.</summary>
+    public static void Start(params string[] prefs)
+    {
+        Start(MCInput.Type.Mouse, prefs);
+    }
+
+    public static void Start(MCInput.Type input, params string[] prefs)
+    {
+        PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "carcombat-tests", Path.GetRandomFileName(), "PlayerPrefs.txt");
+        PlayerPrefs.Reload();
+        for (int i = 0; i + 1 < prefs.Length; i += 2)
+            PlayerPrefs.SetString(prefs[i], prefs[i + 1]);
+        PlayerPrefs.Save();
+        Boot(input);
+    }
+
+    /// <summary>A restart: the PlayerPrefs file of the last start is read again.</summary>
+    public static void Restart()
+    {
+        Boot(MCInput.Type.Mouse);
+    }
+
+    static void Boot(MCInput.Type input)
+    {
+        Engine.Reset();
+        PlayerPrefs.Reload();
+        Host.InputType = input;
+        Host.Boot();
+    }
+
+    public static string Run(params string[] commands)
+    {
+        StringWriter output = new StringWriter();
+        foreach (string command in commands)
+            Host.Execute(command, output);
+        return output.ToString();
+    }
+
+    public static string Screen()
+    {
+        return Run("screen");
+    }
+}
