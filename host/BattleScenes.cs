@@ -40,7 +40,8 @@ public static class BattleScenes
     // Level layouts
 
     /// <summary>
-    /// A campaign level: player 0 (Hero, human) against player 1 (the AI), 2 or 3 cars a side,
+    /// A campaign level: player 0 (Hero, human) against player 1 (the AI), the human with 2 or 3
+    /// cars and the AI with 2 (its look-ahead tree grows with the product of every car's moves),
     /// placed in the level and already driving towards each other, so that they meet in two or
     /// three turns.
     /// </summary>
@@ -76,7 +77,6 @@ public static class BattleScenes
                     .Car(0, Car.CarType.Heavy, 1, 4, 1, 0)
                     .Car(1, Car.CarType.Fighter, 7, 7, -1, -1)
                     .Car(1, Car.CarType.Berserk, 7, 4, -1, 0)
-                    .Car(1, Car.CarType.Fighter, 4, 7, 0, -1)
                     .Obstacle(4, 4, true).Obstacle(3, 6, false).Obstacle(6, 2, true);
             default:
                 return new Layout(10, Tribe.Type.Hero, Tribe.Type.Nomads1)
@@ -536,6 +536,7 @@ public static class BattleScenes
             rocket.IsFlying = true;
             rocket.CanBeShoted = false;
             rocket.BlockShot = false;
+            rocket.BlockMove = false;
 
             GameObject view = SceneKit.Go("View", go.transform, typeof(SpriteRenderer));
             rocket.view = view.AddComponent<RocketView>();
@@ -754,8 +755,8 @@ public static class BattleScenes
         // Game
 
         /// <summary>
-        /// The Game's players and flags, and the deployment phase: used on skirmish maps (3 cars
-        /// a side, one of each type), off in the campaign. The 12 car prefabs are in the holder.
+        /// The Game's players and flags, and the deployment phase: used on skirmish maps (2 cars
+        /// a side, of the three types), off in the campaign. The 12 car prefabs are in the holder.
         /// </summary>
         void SetUpGame()
         {
@@ -765,7 +766,7 @@ public static class BattleScenes
             game.AIMovesTreeRoot = null;
 
             phaseZero.Use = layout.IsSkirmish;
-            phaseZero.NumberOfCarsToDeploy = 3;
+            phaseZero.NumberOfCarsToDeploy = 2;
             phaseZero.NumberOfFighters = 1;
             phaseZero.NumberOfHeavies = 1;
             phaseZero.NumberOfBerserks = 1;

@@ -166,10 +166,19 @@ public static class Host
         {
             if (game.ActivePlayer != null)
                 output.WriteLine("turn " + game.TurnNumber + ", active player " + game.ActivePlayer.ID + (game.CurrentCar ? ", current car " + Describe(game.CurrentCar) : ""));
+            output.WriteLine("move marks: " + string.Join(" ", game.board.fields.Where(f => f.Availability.Level >= 0).Select(Position)));
+            output.WriteLine("target marks: " + string.Join(" ", game.board.fields.Where(f => f.UnderFire.onOff == 1).Select(Position)));
             foreach (Car car in game.board.Cars.Where(c => c))
                 output.WriteLine("car " + Describe(car) + " owner " + car.ownerID + " " + car.carType + " HP " + car.CurrentHealth + "/" + car.MaxHealth
                     + " at " + (int)car.boardPosition.x + " " + (int)car.boardPosition.y + (car.Owner == game.ActivePlayer && car.AlreadyMoved ? " moved" : ""));
+            foreach (Rocket rocket in UnityEngine.Object.FindObjectsOfType<Rocket>())
+                output.WriteLine("rocket owner " + rocket.ownerID + " at " + (int)rocket.boardPosition.x + " " + (int)rocket.boardPosition.y);
         }
+    }
+
+    static string Position(Field field)
+    {
+        return (int)field.Id.x + "," + (int)field.Id.y;
     }
 
     static string Describe(Car car)

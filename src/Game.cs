@@ -1143,7 +1143,7 @@ public class Game : MonoBehaviour
     {
         rockets.Remove(rocket);
         board.RemovePawn(rocket);
-        Destroy(rocket.gameObject, 2f);
+        Destroy(rocket.gameObject);
     }
 
     /// <summary>
