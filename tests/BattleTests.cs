@@ -1,0 +1,102 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Battles played as typed: the host's levels are deterministic (the AI has no chance in it), so
+/// each sequence gives the same game every time.
+/// </summary>
+public class BattleTests
+{
+    static string Level(string name, params string[] commands)
+    {
+        Play.Start("Progress", "6");
+        Play.Run("click SinglePlayer", "click " + name, "click Play");
+        return Play.Run(commands) + Play.Screen();
+    }
+
+    [Fact]
+    public void ACarMovesToAMarkedField()
+    {
+        string screen = Level("Level1", "field 1 3", "field 2 4");
+        Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 2 4 moved", screen);
+    }
+
+    [Fact]
+    public void AFieldOffTheMoveMarksIsNoMove()
+    {
+        string screen = Level("Level1", "field 1 3", "field 6 6");
+        Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 3", screen);
+        Assert.DoesNotContain("NextTurn", screen.Substring(screen.IndexOf("buttons:")));
+    }
+
+    [Fact]
+    public void AShotDamagesTheTarget()
+    {
+        string screen = Level("Level3", "field 1 2", "field 3 4", "field 5 7");
+        Assert.Contains("car Nomads2Heavy owner 1 Heavy HP 2/4 at 5 7", screen);
+    }
+
+    [Fact]
+    public void TheAIMovesAndShootsInItsTurn()
+    {
+        string screen = Level("Level1", "field 1 3", "field 2 4", "field 3 1", "field 4 2", "click NextTurn");
+        Assert.Contains("turn 2, active player 0", screen);
+        Assert.Contains("car ScavengersFighter owner 1 Fighter HP 2/2 at 5 4", screen);
+        Assert.DoesNotContain("car HeroFighter", screen);
+    }
+
+    [Fact]
+    public void ARocketFliesToItsStartTarget()
+    {
+        string screen = Level("Level1", "click LaunchRocket");
+        Assert.Contains("rocket owner 0 at 5 7", screen);
+        Assert.DoesNotContain("LaunchRocket", screen.Substring(screen.IndexOf("buttons:")));
+    }
+
+    [Fact]
+    public void ABerserkRamsAndCrushesTheCarOnItsTarget()
+    {
+        string screen = Level("Level3", "field 1 2", "field 3 4", "field 5 7", "field 2 4", "field 3 5", "field 4 1", "field 5 3",
+            "click NextTurn", "field 3 5", "field 4 5", "field 4 5", "field 5 3", "field 5 5");
+        Assert.Contains("YOU WON!", screen);
+        Assert.Contains("Stats0CarsRammed: 1", screen);
+    }
+
+    [Fact]
+    public void AWinRaisesTheCampaignProgress()
+    {
+        Play.Start();
+        Play.Run("click SinglePlayer", "click Level1", "click Play", "field 1 3", "field 3 5", "field 3 1", "field 4 3", "click NextTurn",
+            "field 4 3", "field 4 5", "field 5 6", "click NextTurn", "field 4 5", "field 3 6", "click NextTurn");
+        Assert.Contains("YOU WON!", Play.Screen());
+        Assert.Equal("2", PlayerPrefs.GetString("Progress"));
+        Assert.Contains("scene: Level2", Play.Run("click ResultNext", "screen"));
+    }
+
+    [Fact]
+    public void SkirmishDeploymentPlacesEachCarThenStartsTheBattle()
+    {
+        Play.Start();
+        Play.Run("click Skirmish", "click Play");
+        string placed = Play.Run("click Deploy0Fighter", "field 2 4", "screen");
+        Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 2 4", placed);
+        Assert.Contains("Deployed 1 / 2 cars.", placed);
+        string battle = Play.Run("click Deploy0Heavy", "field 1 5", "screen");
+        Assert.Contains("Turn - 1", battle);
+        Assert.Contains("car HeroHeavy owner 0 Heavy HP 4/4 at 1 5", battle);
+    }
+
+    [Fact]
+    public void ExitFromThePauseMenuGoesBackToTheMap()
+    {
+        Level("Level1");
+        Assert.Contains("scene: CampaignMap", Play.Run("click Pause", "click Exit", "click ExitYes", "screen"));
+    }
+
+    [Fact]
+    public void RestartInTheCampaignReloadsTheLevel()
+    {
+        string screen = Level("Level1", "field 1 3", "field 2 4", "click Pause", "click Restart");
+        Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 3", screen);
+    }
+}
