@@ -73,6 +73,48 @@ public static class Host
                 else
                     output.WriteLine("unknown key: " + string.Join(" ", parts.Skip(1)));
                 break;
+            case "pad":
+                if (parts.Length == 2 && PadButtons.TryGetValue(parts[1], out KeyCode button))
+                {
+                    Input.PressKey(button);
+                    Settle();
+                }
+                else
+                    output.WriteLine("usage: pad " + string.Join("|", PadButtons.Keys));
+                break;
+            case "stick":
+            case "dpad":
+                if (parts.Length == 2 && Directions.TryGetValue(parts[1], out Vector2 direction))
+                {
+                    string prefix = parts[0] == "dpad" ? "DPad " : "";
+                    Input.SetAxis(prefix + "Horizontal", direction.x);
+                    Input.SetAxis(prefix + "Vertical", direction.y);
+                    Settle();
+                }
+                else
+                    output.WriteLine("usage: " + parts[0] + " " + string.Join("|", Directions.Keys));
+                break;
+            case "zoom":
+                if (parts.Length == 2 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float zoom))
+                {
+                    Input.SetAxis("Right Stick Vertical", zoom);
+                    Settle();
+                }
+                else
+                    output.WriteLine("usage: zoom VALUE");
+                break;
+            case "touch":
+                if (parts.Length == 3 && int.TryParse(parts[1], out int tx) && int.TryParse(parts[2], out int ty))
+                    Touch(tx, ty, output);
+                else
+                    output.WriteLine("usage: touch X Y");
+                break;
+            case "pinch":
+                if (parts.Length == 2 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float spread))
+                    Pinch(spread);
+                else
+                    output.WriteLine("usage: pinch PIXELS");
+                break;
             case "wait":
                 if (parts.Length == 2 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
                     Run(seconds);
@@ -88,6 +130,20 @@ public static class Host
         }
         return !Engine.QuitRequested;
     }
+
+    /// <summary>The pad's buttons by where they sit, as MCPlayerHIDPadXBox reads them.</summary>
+    static readonly Dictionary<string, KeyCode> PadButtons = new Dictionary<string, KeyCode>
+    {
+        { "down", KeyCode.JoystickButton0 }, { "right", KeyCode.JoystickButton1 }, { "left", KeyCode.JoystickButton2 },
+        { "up", KeyCode.JoystickButton3 }, { "l", KeyCode.JoystickButton4 }, { "r", KeyCode.JoystickButton5 },
+        { "minus", KeyCode.JoystickButton6 }, { "plus", KeyCode.JoystickButton7 }, { "nextturn", KeyCode.JoystickButton9 }
+    };
+
+    static readonly Dictionary<string, Vector2> Directions = new Dictionary<string, Vector2>
+    {
+        { "left", new Vector2(-1f, 0f) }, { "right", new Vector2(1f, 0f) }, { "up", new Vector2(0f, 1f) }, { "down", new Vector2(0f, -1f) },
+        { "upleft", new Vector2(-1f, 1f) }, { "upright", new Vector2(1f, 1f) }, { "downleft", new Vector2(-1f, -1f) }, { "downright", new Vector2(1f, -1f) }
+    };
 
     /// <summary>Runs frames for that many seconds of game time.</summary>
     public static void Run(float seconds)
@@ -146,6 +202,39 @@ public static class Host
         Settle();
     }
 
+    /// <summary>A finger taps board field (X, Y): down in one frame, up in the next.</summary>
+    static void Touch(int x, int y, TextWriter output)
+    {
+        Field field = UnityEngine.Object.FindObjectsOfType<Field>().FirstOrDefault(f => f.Is(x, y));
+        if (field == null || Camera.main == null)
+        {
+            output.WriteLine("no field " + x + " " + y);
+            return;
+        }
+        Vector2 position = Camera.main.WorldToScreenPoint(field.transform.position);
+        Input.SetTouches(new Touch { position = position, phase = TouchPhase.Began });
+        Engine.RunFrame();
+        Input.SetTouches(new Touch { position = position, phase = TouchPhase.Ended });
+        Settle();
+    }
+
+    /// <summary>Two fingers around the screen's centre move apart by that many pixels (together when negative).</summary>
+    static void Pinch(float spread)
+    {
+        Vector2 centre = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+        float start = 200f;
+        TouchPhase[] phases = { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended };
+        for (int i = 0; i < phases.Length; i++)
+        {
+            float half = (i == 0 ? start : start + spread) / 2f;
+            Input.SetTouches(new Touch { fingerId = 0, position = centre - new Vector2(half, 0f), phase = phases[i] },
+                new Touch { fingerId = 1, position = centre + new Vector2(half, 0f), phase = phases[i] });
+            if (i < phases.Length - 1)
+                Engine.RunFrame();
+        }
+        Settle();
+    }
+
     /// <summary>The scene, every active text, the interactable buttons and, on a board, every car.</summary>
     public static void Screen(TextWriter output)
     {
@@ -161,11 +250,14 @@ public static class Host
                 output.WriteLine("text " + t.name + ": " + t.text.Replace("\n", " | "));
         List<string> buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable && b.enabled).Select(b => b.name).ToList();
         output.WriteLine("buttons: " + string.Join(", ", buttons));
+        if (EventSystem.current && EventSystem.current.currentSelectedGameObject)
+            output.WriteLine("selected: " + EventSystem.current.currentSelectedGameObject.name);
         Game game = UnityEngine.Object.FindObjectOfType<Game>();
         if (game && game.board)
         {
             if (game.ActivePlayer != null)
-                output.WriteLine("turn " + game.TurnNumber + ", active player " + game.ActivePlayer.ID + (game.CurrentCar ? ", current car " + Describe(game.CurrentCar) : ""));
+                output.WriteLine("turn " + game.TurnNumber + ", active player " + game.ActivePlayer.ID + (game.CurrentCar ? ", current car " + Describe(game.CurrentCar) : "")
+                    + (game.ActivePlayer.cursorField ? ", cursor " + Position(game.ActivePlayer.cursorField) : ""));
             output.WriteLine("move marks: " + string.Join(" ", game.board.fields.Where(f => f.Availability.Level >= 0).Select(Position)));
             output.WriteLine("target marks: " + string.Join(" ", game.board.fields.Where(f => f.UnderFire.onOff == 1).Select(Position)));
             foreach (Car car in game.board.Cars.Where(c => c))

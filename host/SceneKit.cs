@@ -22,9 +22,12 @@ public static class SceneKit
         return Go(name, parent).AddComponent<T>();
     }
 
+    /// <summary>A UI object, laid out below its elder siblings (so a pad can navigate between them).</summary>
     public static GameObject Ui(string name, Transform parent)
     {
-        return Go(name, parent, typeof(RectTransform));
+        GameObject go = Go(name, parent, typeof(RectTransform));
+        go.transform.localPosition = new Vector3(0f, -60f * go.transform.GetSiblingIndex(), 0f);
+        return go;
     }
 
     public static Text Text(string name, Transform parent, string text = "")

@@ -1,0 +1,38 @@
+using Xunit;
+
+/// <summary>The pad, touch and touch-emulation devices, driven as typed.</summary>
+public class DeviceTests
+{
+    [Fact]
+    public void PadStickMovesTheMenuFocusAndRightPressesIt()
+    {
+        Play.Start(MCInput.Type.PadXBox);
+        Assert.Contains("selected: Skirmish", Play.Run("stick down", "screen"));
+        Assert.Contains("Player0", Play.Run("pad right", "screen"));
+    }
+
+    [Fact]
+    public void PadCursorStepsOverTheBoardAndAcceptMovesTheCar()
+    {
+        Play.Start(MCInput.Type.PadXBox);
+        Play.Run("pad right", "wait 1", "pad right", "pad right");
+        string screen = Play.Run("stick up", "stick right", "pad right", "screen");
+        Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 5 moved", screen);
+    }
+
+    [Fact]
+    public void TouchTapsSelectAndMove()
+    {
+        Play.Start(MCInput.Type.Touch);
+        Play.Run("click SinglePlayer", "click Level1", "click Play");
+        Assert.Contains("at 2 4 moved", Play.Run("touch 1 3", "touch 2 4", "screen"));
+    }
+
+    [Fact]
+    public void TouchEmulationTakesTheMouseAsAFinger()
+    {
+        Play.Start(MCInput.Type.TouchEmulation);
+        Play.Run("click SinglePlayer", "click Level1", "click Play");
+        Assert.Contains("at 2 4 moved", Play.Run("field 1 3", "field 2 4", "screen"));
+    }
+}
