@@ -99,4 +99,19 @@ public class BattleTests
         string screen = Level("Level1", "field 1 3", "field 2 4", "click Pause", "click Restart");
         Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 3", screen);
     }
+
+    [Fact]
+    public void SkirmishRestartKeepingTheConfigurationPlacesTheSameCars()
+    {
+        Play.Start();
+        string before = Cars(Play.Run("click Skirmish", "click Play", "click Deploy0Random", "screen"));
+        string after = Play.Run("click Pause", "click Restart", "click KeepConfiguration", "screen");
+        Assert.Contains("Turn - 1", after);
+        Assert.Equal(before, Cars(after));
+    }
+
+    static string Cars(string screen)
+    {
+        return string.Join("\n", System.Array.FindAll(screen.Split('\n'), l => l.StartsWith("car ")));
+    }
 }

@@ -12,12 +12,13 @@ public class DeviceTests
     }
 
     [Fact]
-    public void PadCursorStepsOverTheBoardAndAcceptMovesTheCar()
+    public void PadCursorStepsOverTheBoardAcceptMovesAndLeftUndoes()
     {
         Play.Start(MCInput.Type.PadXBox);
         Play.Run("pad right", "wait 1", "pad right", "pad right");
         string screen = Play.Run("stick up", "stick right", "pad right", "screen");
         Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 5 moved", screen);
+        Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 3", Play.Run("pad left", "screen"));
     }
 
     [Fact]
