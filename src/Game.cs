@@ -442,15 +442,6 @@ public class Game : MonoBehaviour
         initialized = true;
         MCMusicManager.PlayIfIsntPlaying(board.Cars.Exists(c => c.IsBoss) ? MCMusicManager.MusicID.GameplayBoss : MCMusicManager.MusicID.Gameplay);
         ForEachEvent(e => e.OnGameBegin());
-        ForEachEvent(e => e.OnFirstFrame());
-        if (BeginComics)
-        {
-            Play(BeginComics);
-        }
-        else
-        {
-            ForEachEvent(e => e.OnBeginComicsFinished());
-        }
 
         MCSceneLoadingManager loader = MCSceneLoadingManager.Instance;
         if (isSkirmish && loader.UseLastCarsConfiguration && dropZoneGamePhaseZero.IsActive)
@@ -462,6 +453,17 @@ public class Game : MonoBehaviour
         else if (!dropZoneGamePhaseZero || !dropZoneGamePhaseZero.IsActive)
         {
             ToBattle(false);
+        }
+
+        // The first turn has begun (active player, selected car), which the events take over here.
+        ForEachEvent(e => e.OnFirstFrame());
+        if (BeginComics)
+        {
+            Play(BeginComics);
+        }
+        else
+        {
+            ForEachEvent(e => e.OnBeginComicsFinished());
         }
     }
 
@@ -649,7 +651,7 @@ public class Game : MonoBehaviour
             if (car.IsOutsideLevel())
             {
                 // No field is left to land on: the car crashes.
-                Destroy(car, null, false);
+                Wreck(car, null, false);
             }
         }
         foreach (Rocket rocket in rockets.FindAll(r => r.Owner == player))
@@ -997,7 +999,7 @@ public class Game : MonoBehaviour
                 rocket.Owner.gameStat.RocketsHits++;
                 if (hitCar.ApplyDamage(rocket.Damage))
                 {
-                    Destroy(hitCar, rocket.Launcher, false);
+                    Wreck(hitCar, rocket.Launcher, false);
                 }
             }
             rocket.ExplosionOn();
@@ -1040,17 +1042,17 @@ public class Game : MonoBehaviour
             {
                 if (near.ApplyDamage(1f))
                 {
-                    Destroy(near, mover, true);
+                    Wreck(near, mover, true);
                 }
             }
         }
         if (result.standPawnDie)
         {
-            Destroy(other, mover, true);
+            Wreck(other, mover, true);
         }
         if (result.movedPawnDie && mover.isActiveAndEnabled)
         {
-            Destroy(mover, null, true);
+            Wreck(mover, null, true);
         }
         result.solved = true;
     }
@@ -1058,7 +1060,7 @@ public class Game : MonoBehaviour
     /// <summary>
     /// A wrecked car explodes and leaves the board; the killer's side counts it.
     /// </summary>
-    void Destroy(Car car, Car killer, bool fromRam)
+    void Wreck(Car car, Car killer, bool fromRam)
     {
         if (!car.isActiveAndEnabled)
         {
@@ -1100,6 +1102,8 @@ public class Game : MonoBehaviour
             yield break;
         }
         undo = null;
+        // Events hear of a shot, as of a launch, at its begin (GameEventTutorialMoveAndShot waits for it).
+        ForEachEvent(e => e.OnMoveBegin(new PawnMoveData(MoveNetData.Type.Shot, shooter.boardPosition, target.boardPosition) { _pawn = shooter }));
         shooter.Shooting(target);
         float duration = shooter.WeaponFireOn(target, weapon);
         target.ImpactsOn(shooter);
@@ -1109,7 +1113,7 @@ public class Game : MonoBehaviour
         shooter.WeaponFireDestroy();
         if (target.OnHit(weapon))
         {
-            Destroy(target, shooter, false);
+            Wreck(target, shooter, false);
         }
         yield return new WaitForSeconds(0.3f);
         shooter.WeaponBulletsDestroy();
@@ -1126,6 +1130,7 @@ public class Game : MonoBehaviour
             return;
         }
         undo = null;
+        ForEachEvent(e => e.OnMoveBegin(new PawnMoveData(MoveNetData.Type.LaunchRocket, car.boardPosition) { _pawn = car }));
         Rocket rocket = car.LaunchRocket();
         rockets.Add(rocket);
         car.Owner.gameStat.RocketsFired++;

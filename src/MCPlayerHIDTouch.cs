@@ -4,10 +4,11 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Touch screen controls. One finger put down and lifted without moving is a tap, which accepts;
-/// the cursor is the field under the last touch. Two fingers pinch to zoom. There is no axis,
-/// directional, shoulder or menu input and no reject: UI buttons take their taps themselves.
+/// the cursor is the field under the last touch. Two fingers pinch to zoom. Like the mouse it has
+/// no axis, directional, shoulder or menu input, and unlike it no reject: UI buttons take their
+/// taps themselves.
 /// </summary>
-public class MCPlayerHIDTouch : MCPlayerHID
+public class MCPlayerHIDTouch : MCPlayerHIDMouse
 {
     // A finger that moves farther than this, in pixels, from where it came down is not tapping.
     private const float TapMaxMove = 20.0f;
@@ -101,103 +102,6 @@ public class MCPlayerHIDTouch : MCPlayerHID
         }
     }
 
-    public override int AxisLeftRight()
-    {
-        return 0;
-    }
-    public override bool AxisLeft()
-    {
-        return false;
-    }
-    public override bool AxisRight()
-    {
-        return false;
-    }
-    public override int AxisUpDown()
-    {
-        return 0;
-    }
-    public override bool AxisUp()
-    {
-        return false;
-    }
-    public override bool AxisDown()
-    {
-        return false;
-    }
-    public override Vector2 Axes()
-    {
-        return Vector2.zero;
-    }
-    public override Vector2 RawAxes()
-    {
-        return Vector2.zero;
-    }
-    public override float RawXAxis()
-    {
-        return 0.0f;
-    }
-    public override float RawYAxis()
-    {
-        return 0.0f;
-    }
-
-    public override bool ALeftDown()
-    {
-        return false;
-    }
-    public override bool ARightDown()
-    {
-        return false;
-    }
-    public override bool AUpDown()
-    {
-        return false;
-    }
-    public override bool ADownDown()
-    {
-        return false;
-    }
-    public override bool ButtonLeftDown()
-    {
-        return false;
-    }
-
-    public override bool ButtonLeft()
-    {
-        return false;
-    }
-
-    public override bool ButtonRightDown()
-    {
-        return false;
-    }
-
-    public override bool ButtonRight()
-    {
-        return false;
-    }
-
-    public override bool ButtonUpDown()
-    {
-        return false;
-    }
-
-    public override bool ButtonUp()
-    {
-        return false;
-    }
-
-    public override bool ButtonDownDown()
-    {
-        return false;
-    }
-
-    public override bool ButtonDown()
-    {
-        return false;
-    }
-
     public override float ZoomInOut()
     {
         // The camera scales this by the frame time, so the change of this frame is given per
@@ -209,38 +113,6 @@ public class MCPlayerHIDTouch : MCPlayerHID
         return pinchChange / Time.deltaTime;
     }
 
-    public override bool ButtonNextUnitDown()
-    {
-        return false;
-    }
-    public override bool ButtonNextUnit()
-    {
-        return false;
-    }
-    public override bool ButtonPrevUnitDown()
-    {
-        return false;
-    }
-    public override bool ButtonPrevUnit()
-    {
-        return false;
-    }
-    public override bool ButtonUndoMoveDown()
-    {
-        return false;
-    }
-    public override bool ButtonUndoMove()
-    {
-        return false;
-    }
-    public override bool ButtonLaunchRocketDown()
-    {
-        return false;
-    }
-    public override bool ButtonLaunchRocket()
-    {
-        return false;
-    }
     public override Field GetCursorPos(Field lastCursorField)
     {
         // As for the mouse: no field while the touch is over UI, and onlyFrom is not used.
@@ -273,50 +145,6 @@ public class MCPlayerHIDTouch : MCPlayerHID
         else
             return null;
     }
-
-#region Menu
-    public override bool PlusButtonDown()
-    {
-        return false;
-    }
-
-    public override bool MinusButtonDown()
-    {
-        return false;
-    }
-
-    public override bool PlusButton()
-    {
-        return false;
-    }
-
-    public override bool MinusButton()
-    {
-        return false;
-    }
-    #endregion
-
-#region EMenu
-    public override bool ButtonLDown()
-    {
-        return false;
-    }
-
-    public override bool ButtonL()
-    {
-        return false;
-    }
-
-    public override bool ButtonRDown()
-    {
-        return false;
-    }
-
-    public override bool ButtonR()
-    {
-        return false;
-    }
-    #endregion
 
     public override bool ButtonAcceptDown()
     {
@@ -358,13 +186,4 @@ public class MCPlayerHIDTouch : MCPlayerHID
         return false;
     }
 
-    public override bool ButtonNextTurnDown()
-    {
-        return false;
-    }
-
-    public override bool ButtonNextTurn()
-    {
-        return false;
-    }
 }
