@@ -11,7 +11,8 @@ using UnityEngine.UI;
 /// order (so their Awake runs in this order): "Board" (the fields, their overlays and the
 /// obstacles), "MadCarnageBase", "Game" (with DropZoneGamePhaseZero), the cars placed in the level,
 /// "Rockets", "Main Camera", "Background", the HUD canvas "HUD" (game HUD, pad HUD, comics,
-/// tutorial and the in-game menus) and "EventSystem"; prefabs sit in the inactive "Prefabs" holder.
+/// tutorial and the in-game menus), "EventSystem" and, on the levels with scripted events,
+/// "Events"; prefabs sit in the inactive "Prefabs" holder.
 /// Button names (for the host's click command): HUD "Pause", "NextTurn", "LaunchRocket",
 /// "NextUnit"; deployment "Deploy0Fighter", "Deploy0Heavy", "Deploy0Berserk", "Deploy0Random",
 /// "Cancel0" and the same with 1; pause menu "Resume", "Restart", "Garage", "Exit", "Music",
@@ -23,10 +24,10 @@ public static class BattleScenes
 {
     public static void Register()
     {
-        // Five layouts serve the campaign's levels in turn.
+        // Levels 1, 2, 4 and 5 hold the scripted events; five plain layouts serve the campaign's levels in turn.
         for (int level = 1; level <= MenuScenes.CampaignLevels.Length; level++)
         {
-            Layout layout = CampaignLayout((level - 1) % 5 + 1);
+            Layout layout = EventLayout(level) ?? CampaignLayout((level - 1) % 5 + 1);
             SceneManager.AddBuilder(MenuScenes.CampaignLevels[level - 1], () => new Builder(layout).Build());
         }
         for (int map = 1; map <= 2; map++)
@@ -90,6 +91,171 @@ public static class BattleScenes
     }
 
     /// <summary>
+    /// The levels with scripted events, null for the others: Level1 and Level2 are the tutorial,
+    /// Level4 has comics, Level5 the boss. The tutorial's AI cars follow scripted routes or
+    /// stand where the lesson needs them.
+    /// </summary>
+    static Layout EventLayout(int level)
+    {
+        switch (level)
+        {
+            case 1:
+                return new Layout(12, Tribe.Type.Hero, Tribe.Type.Scavengers) { Tutorial = true, Events = DrivingTutorial }
+                    .Car(0, Car.CarType.Fighter, 1, 2, 1, 0)
+                    .Car(0, Car.CarType.Berserk, 1, 9, 1, 0).Hidden()
+                    .Car(1, Car.CarType.Fighter, 10, 11, -1, 0).Route(false, 8, 11, 6, 11, 4, 11, 2, 11, 0, 11)
+                    .Obstacle(10, 5, true).Obstacle(3, 6, false);
+            case 2:
+                return new Layout(10, Tribe.Type.Hero, Tribe.Type.Scavengers) { Tutorial = true, Events = FightTutorial }
+                    .Car(0, Car.CarType.Fighter, 1, 3, 1, 0).Force(-1f, 2f)
+                    .Car(0, Car.CarType.Heavy, 1, 7, 1, 0)
+                    .Car(1, Car.CarType.Fighter, 6, 5, -1, 0).Force(2f, -1f)
+                    .Car(1, Car.CarType.Fighter, 5, 7, -1, 0)
+                    .Obstacle(4, 1, true).Obstacle(8, 8, false);
+            case 4:
+                return new Layout(10, Tribe.Type.Hero, Tribe.Type.Nomads2) { Events = ComicsEvents }
+                    .Car(0, Car.CarType.Fighter, 1, 2, 1, 1)
+                    .Car(0, Car.CarType.Heavy, 2, 5, 1, 0)
+                    .Car(0, Car.CarType.Berserk, 1, 8, 1, 0).Hidden()
+                    .Car(1, Car.CarType.Berserk, 6, 6, -1, -1).Route(false, 4, 5)
+                    .Car(1, Car.CarType.Fighter, 6, 3, -1, 0).Hidden()
+                    .Obstacle(5, 8, true).Obstacle(4, 1, false);
+            case 5:
+                return new Layout(10, Tribe.Type.Hero, Tribe.Type.Scavengers) { Events = BossEvents }
+                    .Car(0, Car.CarType.Fighter, 1, 1, 1, 1)
+                    .Car(0, Car.CarType.Heavy, 1, 5, 1, 0)
+                    .Car(0, Car.CarType.Berserk, 1, 8, 1, 0)
+                    .Car(1, Car.CarType.Berserk, 5, 5, -1, 0).Boss()
+                    .Obstacle(5, 2, true).Obstacle(4, 6, false);
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Level1, driving: select the highlighted car, its three scripted moves (turns 1-3); the
+    /// enemy's route reaching 6,11 in its second turn brings in a second car, which the game
+    /// selects after each move of the first (only the first can be picked); turn 4 runs the
+    /// first to a designated point, turn 5 makes the second speed up (popup of two pages), turn 6
+    /// refuses its deadly fields. The level cannot end before turn 7; the enemy crashes at the
+    /// edge before that.
+    /// </summary>
+    static void DrivingTutorial(Builder b)
+    {
+        Car car = b.LevelCar(0), second = b.LevelCar(1);
+        Sprite mouse = SceneKit.Sprite("IconMouseL"), stick = SceneKit.Sprite("IconLeftStick");
+
+        // The first steps sit on one object: GameEventOnBeginDeactivateUnit turns the others on.
+        GameEventOnBeginDeactivateUnit select = b.Event<GameEventOnBeginDeactivateUnit>(null);
+        select.targetCar = car;
+        select.startCursorPosition = new BoardPosition(3, 3);
+        select.targetFieldMarkerPrefab = b.Marker;
+        select.IconMouseL = mouse;
+        select.IconLeftStick = stick;
+        GameEventFirstTreeMoves moves = b.Event<GameEventFirstTreeMoves>(null);
+        moves.targetCar = car;
+        moves.targetFieldPos3 = new[] { new BoardPosition(3, 2), new BoardPosition(5, 3), new BoardPosition(6, 4) };
+        moves.targetFieldMarkerPrefab = b.Marker;
+        moves.IconMouseL = mouse;
+        moves.IconLeftStick = stick;
+        b.Event<GameEventDisableChangeCar>(null).targetCar = car;
+
+        GameEventComics join = b.Event<GameEventComics>(null);
+        join.igniter = b.LevelCar(2);
+        join.igniteFieldPos = new BoardPosition(6, 11);
+        join.carsToActivate = new[] { second };
+        // On the joining car: it acts only once that car is on the board.
+        GameEventFocusAfterMove focus = b.Event<GameEventFocusAfterMove>(second.gameObject);
+        focus.igniter = car;
+        focus.focusOn = second;
+
+        GameEventRunLikeHell run = b.Event<GameEventRunLikeHell>(null);
+        run.igniter = car;
+        run.igniteFieldPos = run.runTargetFieldPos = new BoardPosition(8, 4);
+        run.targetFieldMarkerPrefab = b.Marker;
+        run.cameraIgniter = second;
+        run.cameraIgniterFieldPos = new BoardPosition(5, 9);
+        run.AlexaCar = second;
+        run.AlexaCarToNextTurnShowPos = new BoardPosition(3, 9);
+
+        GameEventBlockSlowDownField speedUp = b.Event<GameEventBlockSlowDownField>(null,
+            "Speed", "A slow car is an easy target.",
+            "Acceleration", "Each turn a car may go one field faster or slower along each axis.");
+        speedUp.igniter = second;
+        speedUp.igniterFromFieldPos = new BoardPosition(5, 9);
+        speedUp.igniterFinalFieldPos = new BoardPosition(8, 9);
+        speedUp.targetFieldMarkerPrefab = b.Marker;
+        b.Event<GameEventBlockDeadlyField>(null,
+            "Deadly fields", "A car with no field to land on next turn crashes.").igniter = second;
+        b.Event<GameEventMinTurnNumberToFinishGame>(null).MinTurnNumber = 7;
+    }
+
+    /// <summary>
+    /// Level2, fighting: a popup, then the Fighter may only move to the marked field, from which
+    /// it shoots the enemy Fighter (the turn cannot end while that one lives); then the Heavy
+    /// launches its rocket at the other enemy (the turn cannot end before).
+    /// </summary>
+    static void FightTutorial(Builder b)
+    {
+        Car shooter = b.LevelCar(0);
+        // The rocket step goes first: at the first frame it selects its car, then the shot step its own.
+        GameEventTutorialLaunchRocket rocket = b.Event<GameEventTutorialLaunchRocket>(null);
+        rocket.igniter = b.LevelCar(1);
+        rocket.RocketButtonIndicator = b.RocketButtonIndicator;
+        GameEventTutorialMoveAndShot shot = b.Event<GameEventTutorialMoveAndShot>(null,
+            "Attack", "A car shoots the enemies in its field of fire.",
+            "Weapons", "A Fighter's gun points ahead, a Heavy has one on each side.");
+        shot.igniter = shooter;
+        shot.igniterStartPos = shooter.boardPosition;
+        shot.igniterShotPos = new BoardPosition(3, 4);
+        shot.shotTargetCar = b.LevelCar(2);
+        shot.targetFieldMarkerPrefab = b.Marker;
+        shot.IconControlsLR = SceneKit.Sprite("IconControlsLR");
+    }
+
+    /// <summary>
+    /// Level4: a comic at the start (Game.BeginComics), then the camera glides from the heroes to
+    /// the whole board; when the Fighter reaches 3,3 a second comic plays and two hidden cars, one
+    /// a side, join the battle. In the AI's first turn its scripted Berserk crushes the Heavy on
+    /// 4,5, shown by a cutscene with a popup (it cannot share the boss's level: each cutscene
+    /// refuses the accept until its own has begun).
+    /// </summary>
+    static void ComicsEvents(Builder b)
+    {
+        b.Game.BeginComics = Builder.Comic("Intro", "The Night Nomads hold the pass.", "Road Heroes, drive through!");
+        GameEventSetCameraPos camera = b.Event<GameEventSetCameraPos>(null);
+        camera.cameraController = b.CameraController;
+        camera.beginPosition = b.View(2, 3, 3f);
+        camera.finishPosition = b.View(4.5f, 4.5f, 6f);
+        GameEventComics ambush = b.Event<GameEventComics>(null);
+        ambush.comics = Builder.Comic("Ambush", "An ambush! And help is coming.");
+        ambush.igniter = b.LevelCar(0);
+        ambush.igniteFieldPos = new BoardPosition(3, 3);
+        ambush.carsToActivate = new[] { b.LevelCar(2), b.LevelCar(4) };
+        GameEventCutSceneBerserkRam ram = b.Event<GameEventCutSceneBerserkRam>(null,
+            "Ramming", "A Berserk crushes the car it lands on and hurts those on its way.");
+        ram.cameraController = b.CameraController;
+        ram.tutorialBerserk = b.LevelCar(3);
+        ram.carToDestoyByBerserk = b.LevelCar(1);
+        ram.cameraPosition = b.View(5, 5, 3f);
+    }
+
+    /// <summary>
+    /// Level5: the boss cutscene: the camera on the boss, then a glide to the arena and the
+    /// boss's hint until the player accepts. The boss stands on the heroes' rocket roads.
+    /// </summary>
+    static void BossEvents(Builder b)
+    {
+        Car boss = b.LevelCar(3);
+        GameEventCutSceneBoss cutScene = b.Event<GameEventCutSceneBoss>(null);
+        cutScene.cameraController = b.CameraController;
+        cutScene.TargetBossCar = boss;
+        cutScene.targetFieldMarkerPrefab = b.Marker;
+        cutScene.beginPosition = b.View(boss.boardPosition.x, boss.boardPosition.y, 2.5f);
+        cutScene.finishPosition = b.View(6, 6, 4f);
+        cutScene.lastPosition = b.View(4.5f, 4.5f, 6f);
+    }
+
+    /// <summary>
     /// A skirmish map: no cars in the level; each player deploys 3 (one of each type) in the drop
     /// zone on his side. Drop-zone cells keep off the edge, so the field behind a deployed car
     /// (its last position, DropZoneGamePhaseZero.SetCarOnField) is on the board.
@@ -111,7 +277,10 @@ public static class BattleScenes
             .Obstacle(4, 4, true).Obstacle(2, 6, true).Obstacle(6, 2, true).Obstacle(3, 4, false).Obstacle(5, 4, false);
     }
 
-    /// <summary>What differs between the levels: board size, tribes, cars, obstacles, drop zones.</summary>
+    /// <summary>
+    /// What differs between the levels: board size, tribes, cars, obstacles, drop zones, and the
+    /// scripted events with the tutorial's flag.
+    /// </summary>
     sealed class Layout
     {
         public readonly int Size;
@@ -119,6 +288,10 @@ public static class BattleScenes
         public readonly List<CarSpec> Cars = new List<CarSpec>();
         public readonly List<ObstacleSpec> Obstacles = new List<ObstacleSpec>();
         public readonly List<BoardPosition>[] DropZones = { new List<BoardPosition>(), new List<BoardPosition>() };
+        /// <summary>Game.TutorialDisableCarUpgrades: the cars keep their base stats.</summary>
+        public bool Tutorial;
+        /// <summary>Places the level's events once the rest of the scene stands.</summary>
+        public System.Action<Builder> Events;
 
         public Layout(int size, Tribe.Type tribe0, Tribe.Type tribe1)
         {
@@ -139,6 +312,36 @@ public static class BattleScenes
             return this;
         }
 
+        /// <summary>The last car starts inactive, off the board, until an event restores it.</summary>
+        public Layout Hidden()
+        {
+            Cars[Cars.Count - 1].Hidden = true;
+            return this;
+        }
+
+        /// <summary>The last car is a boss (Car.IsBoss); a Berserk boss has a machine gun on its back.</summary>
+        public Layout Boss()
+        {
+            Cars[Cars.Count - 1].Boss = true;
+            return this;
+        }
+
+        /// <summary>The last car drives these fields (x, y pairs), one a turn, after the AI's moves (AIWaypoints).</summary>
+        public Layout Route(bool shootAuto, params int[] xy)
+        {
+            Cars[Cars.Count - 1].Route = Positions(xy);
+            Cars[Cars.Count - 1].ShootAuto = shootAuto;
+            return this;
+        }
+
+        /// <summary>The tutorial's overrides of the last car's max HP and weapon damage (-1 keeps one).</summary>
+        public Layout Force(float maxHP, float damage)
+        {
+            Cars[Cars.Count - 1].MaxHP = maxHP;
+            Cars[Cars.Count - 1].Damage = damage;
+            return this;
+        }
+
         /// <summary>An obstacle that blocks moves, and shots too when blockShot (a low one lets bullets over).</summary>
         public Layout Obstacle(int x, int y, bool blockShot)
         {
@@ -149,9 +352,16 @@ public static class BattleScenes
         /// <summary>Drop-zone cells of the owner, as x, y pairs.</summary>
         public Layout Zone(int owner, params int[] xy)
         {
-            for (int i = 0; i + 1 < xy.Length; i += 2)
-                DropZones[owner].Add(new BoardPosition(xy[i], xy[i + 1]));
+            DropZones[owner].AddRange(Positions(xy));
             return this;
+        }
+
+        static List<BoardPosition> Positions(int[] xy)
+        {
+            List<BoardPosition> positions = new List<BoardPosition>();
+            for (int i = 0; i + 1 < xy.Length; i += 2)
+                positions.Add(new BoardPosition(xy[i], xy[i + 1]));
+            return positions;
         }
 
         /// <summary>The drop-zone owner of a cell, or -1.</summary>
@@ -170,6 +380,9 @@ public static class BattleScenes
         public int Owner;
         public Car.CarType Type;
         public int X, Y, SpeedX, SpeedY;
+        public bool Hidden, Boss, ShootAuto;
+        public List<BoardPosition> Route;
+        public float MaxHP = -1f, Damage = -1f;
     }
 
     sealed class ObstacleSpec
@@ -193,6 +406,7 @@ public static class BattleScenes
         readonly Layout layout;
         readonly Dictionary<Tribe.Type, Tribe> tribes = new Dictionary<Tribe.Type, Tribe>();
         readonly Dictionary<string, int> carNames = new Dictionary<string, int>();
+        readonly List<Car> levelCars = new List<Car>();
         Transform prefabs;
         Matrix4x4 iso;
         Board board;
@@ -203,6 +417,8 @@ public static class BattleScenes
         Sprite[] carFrames;
         Sprite[] rocketFrames;
         EventSystem eventSystem;
+        GameObject events;
+        GameObject marker;
 
         public Builder(Layout layout)
         {
@@ -233,6 +449,11 @@ public static class BattleScenes
 
             SetUpBase(cameraController, hud);
             SetUpGame();
+            if (layout.Events != null)
+            {
+                events = SceneKit.Go("Events");
+                layout.Events(this);
+            }
         }
 
         // --------------------------------------------------------------------------------------
@@ -421,7 +642,10 @@ public static class BattleScenes
             return player;
         }
 
-        /// <summary>The cars a campaign level starts with (a skirmish has none: they are deployed).</summary>
+        /// <summary>
+        /// The cars a campaign level starts with (a skirmish has none: they are deployed), with
+        /// what the layout adds: boss, scripted route, tutorial overrides; hidden ones inactive.
+        /// </summary>
         void MakeLevelCars()
         {
             foreach (CarSpec spec in layout.Cars)
@@ -430,6 +654,26 @@ public static class BattleScenes
                 car.boardPosition = new BoardPosition(spec.X, spec.Y);
                 car.lastBoardPosition = new BoardPosition(spec.X - spec.SpeedX, spec.Y - spec.SpeedY);
                 car.transform.localPosition = World(spec.X + 0.5f, spec.Y + 0.5f);
+                car.IsBoss = spec.Boss;
+                if (spec.Boss && spec.Type == Car.CarType.Berserk)
+                    MakeWeapon(car, CarWeapon.Dir.Rear, 0, 2.5f, 45, 1);
+                if (spec.Route != null)
+                {
+                    AIWaypoints route = car.gameObject.AddComponent<AIWaypoints>();
+                    route.ShootAuto = spec.ShootAuto;
+                    BoardPosition from = car.boardPosition;
+                    foreach (BoardPosition to in spec.Route)
+                    {
+                        route.Waypoints.Add(new CarWayPoint(board, from, to));
+                        from = to;
+                    }
+                }
+                if (spec.MaxHP > 0f)
+                    car.gameObject.AddComponent<TutorialCarForceMaxHP>().MaxHP = spec.MaxHP;
+                if (spec.Damage >= 0f)
+                    car.gameObject.AddComponent<TutorialCarForceWeaponDamage>().Damage = spec.Damage;
+                car.gameObject.SetActive(!spec.Hidden);
+                levelCars.Add(car);
             }
         }
 
@@ -761,7 +1005,7 @@ public static class BattleScenes
         void SetUpGame()
         {
             game.players = new List<Player> { MakePlayer(0), MakePlayer(1) };
-            game.TutorialDisableCarUpgrades = false;
+            game.TutorialDisableCarUpgrades = layout.Tutorial;
             game.forceDontCreateTrails = false;
             game.AIMovesTreeRoot = null;
 
@@ -807,6 +1051,7 @@ public static class BattleScenes
             gameHud.unitHUD = MakeUnitHud(go.transform);
             gameHud.PauseButton = SceneKit.Button<MCUIButton>("Pause", go.transform, mcb.OnGamePausePressed, "Pause");
             gameHud.NextTurnButton = SceneKit.Button<MCUIButton>("NextTurn", go.transform, gameHud.unitHUD.OnNextTurnButtonClicked, "Next turn");
+            Indicator(gameHud.NextTurnButton.transform);
 
             gameHud.turnInfoTextBackground = banner;
             gameHud.TurnInfoText = banner.GetComponentInChildren<Text>(true);
@@ -840,6 +1085,7 @@ public static class BattleScenes
             unitHUD.ShowYAnim = AnimationCurve.Linear(0f, -150f, 1f, 10f);
             unitHUD.CurrentUnitInfo = CarInfo("CurrentUnitInfo", go.transform);
             unitHUD.LaunchRocketButton = SceneKit.Button<MCUIButton>("LaunchRocket", go.transform, unitHUD.OnLaunchRocketButtonClicked, "Launch rocket");
+            Indicator(unitHUD.LaunchRocketButton.transform);
             unitHUD.NextUnitButton = SceneKit.Button<MCUIButton>("NextUnit", go.transform, unitHUD.OnNextUnitButtonClicked, "Next unit");
             return unitHUD;
         }
@@ -922,26 +1168,27 @@ public static class BattleScenes
             unitHUD.rocketIcon.disableIcon = SceneKit.Sprite("RocketIconOff");
             hudSwitch.gameHUDSwitchUnitHUD = unitHUD;
 
-            GameObject next = SceneKit.Ui("NextTurnButtonInfo", go.transform);
-            NextTurnButtonInfo nextInfo = next.AddComponent<NextTurnButtonInfo>();
-            nextInfo.enableIcon = SceneKit.Sprite("NextTurnOn");
-            nextInfo.disableIcon = SceneKit.Sprite("NextTurnOff");
-            nextInfo.buttonImage = SceneKit.Ui("NextTurnImage", next.transform).AddComponent<Image>();
-            nextInfo.buttonFlashImage = SceneKit.Ui("NextTurnFlash", next.transform).AddComponent<Image>();
-            nextInfo.controls = ControlsHint<ControlsNextTurn>("NextTurnControls", next.transform);
-            hudSwitch.nextTurnButtonInfo = nextInfo;
-
-            GameObject pause = SceneKit.Ui("PauseButtonInfo", go.transform);
-            PauseButtonInfo pauseInfo = pause.AddComponent<PauseButtonInfo>();
-            pauseInfo.buttonFlashImage = SceneKit.Ui("PauseFlash", pause.transform).AddComponent<Image>();
-            pauseInfo.controls = ControlsHint<ControlsPause>("PauseControls", pause.transform);
-            hudSwitch.pauseButtonInfo = pauseInfo;
+            hudSwitch.nextTurnButtonInfo = ButtonInfo<NextTurnButtonInfo, ControlsNextTurn>("NextTurn", go.transform);
+            hudSwitch.pauseButtonInfo = ButtonInfo<PauseButtonInfo, ControlsPause>("Pause", go.transform);
 
             hudSwitch.turnInfoTextBackground = banner;
             return hudSwitch;
         }
 
         /// <summary>A pad hint that slides in from y 70 (ControlsButton).</summary>
+        /// <summary>A pad HUD button's info: its icons, image, flash and slide-in controls hint.</summary>
+        static T ButtonInfo<T, TControls>(string name, Transform parent) where T : NextTurnButtonInfo where TControls : ControlsButton
+        {
+            GameObject go = SceneKit.Ui(name + "ButtonInfo", parent);
+            T info = go.AddComponent<T>();
+            info.enableIcon = SceneKit.Sprite(name + "On");
+            info.disableIcon = SceneKit.Sprite(name + "Off");
+            info.buttonImage = SceneKit.Ui(name + "Image", go.transform).AddComponent<Image>();
+            info.buttonFlashImage = SceneKit.Ui(name + "Flash", go.transform).AddComponent<Image>();
+            info.controls = ControlsHint<TControls>(name + "Controls", go.transform);
+            return info;
+        }
+
         static T ControlsHint<T>(string name, Transform parent) where T : ControlsButton
         {
             GameObject go = SceneKit.Ui(name, parent);
@@ -969,8 +1216,9 @@ public static class BattleScenes
 
         /// <summary>
         /// The tutorial HUD (MadCarnageBase hides it in Awake): the two hint lines
-        /// "TextTopBackground"/"TextBottomBackground", the rules popup with "GotIt", the flashing
-        /// indicator and the continue indicators.
+        /// "TextTopBackground"/"TextBottomBackground", the flashing indicator and the continue
+        /// indicators; beside it the rules popup with "GotIt", which an event may open while the
+        /// HUD is hidden (GameEventTutorialMoveAndShot at the first frame).
         /// </summary>
         TutorialHUD MakeTutorialHud(Transform hud)
         {
@@ -979,7 +1227,7 @@ public static class BattleScenes
             TutorialLine("TextTopBackground", go.transform);
             TutorialLine("TextBottomBackground", go.transform);
 
-            GameObject rules = SceneKit.Ui("RulesPopup", go.transform);
+            GameObject rules = SceneKit.Ui("RulesPopup", hud);
             TutorialRulesPopup popup = rules.AddComponent<TutorialRulesPopup>();
             SlideablePopup panel = Popup<SlideablePopup>("RulesPanel", rules.transform);
             popup.pauseMenuPanel = panel;
@@ -990,16 +1238,23 @@ public static class BattleScenes
             panel.m_FirstSelected = popup.GotItButton;
             tutorial.RulesPopup = popup;
 
-            GameObject indicator = SceneKit.Ui("Indicator", go.transform);
-            indicator.AddComponent<Image>();
-            tutorial.indicator = indicator.AddComponent<TutorialButtonIndicator>();
-            indicator.SetActive(false);
+            tutorial.indicator = Indicator(go.transform);
             GameObject continueIndicator = SceneKit.Ui("ContinueIndicator", go.transform);
             tutorial.continueIndicator = continueIndicator.AddComponent<TutorialContinueIndicator>();
             tutorial.continueIndicatorPC = SceneKit.Ui("ContinueIndicatorPC", continueIndicator.transform);
             tutorial.continueIndicatorSwitch = SceneKit.Ui("ContinueIndicatorSwitch", continueIndicator.transform);
             continueIndicator.SetActive(false);
             return tutorial;
+        }
+
+        /// <summary>A tutorial's flashing indicator, hidden: "Indicator" with an Image (on the HUD's buttons too).</summary>
+        static TutorialButtonIndicator Indicator(Transform parent)
+        {
+            GameObject go = SceneKit.Ui("Indicator", parent);
+            go.AddComponent<Image>();
+            TutorialButtonIndicator indicator = go.AddComponent<TutorialButtonIndicator>();
+            go.SetActive(false);
+            return indicator;
         }
 
         /// <summary>A tutorial hint line: TutorialText with its Text and the button icon image (hidden).</summary>
@@ -1147,6 +1402,83 @@ public static class BattleScenes
             SceneKit.Button("HideControls", go.transform, pauseMenu.HideControls, "Back");
             go.SetActive(false);
             return panel;
+        }
+
+        // --------------------------------------------------------------------------------------
+        // Level events: what a layout's Events places uses these
+
+        /// <summary>The level's cars in the layout's order (hidden ones too).</summary>
+        public Car LevelCar(int index)
+        {
+            return levelCars[index];
+        }
+
+        public Game Game
+        {
+            get { return game; }
+        }
+
+        public SimpleCameraController CameraController
+        {
+            get { return mcb.cameraController; }
+        }
+
+        /// <summary>The tutorial's indicator on the "LaunchRocket" button.</summary>
+        public GameObject RocketButtonIndicator
+        {
+            get { return mcb.hudGame.unitHUD.LaunchRocketButton.GetComponentInChildren<TutorialButtonIndicator>(true).gameObject; }
+        }
+
+        /// <summary>The marker prefab the events put on a field (a sprite), made once.</summary>
+        public GameObject Marker
+        {
+            get
+            {
+                if (!marker)
+                {
+                    marker = SceneKit.Go("FieldMarker", prefabs, typeof(SpriteRenderer));
+                    marker.GetComponent<SpriteRenderer>().sprite = SceneKit.Sprite("FieldMarker");
+                }
+                return marker;
+            }
+        }
+
+        /// <summary>
+        /// A level event on host ("Events" when null) with its rules popup's pages as title,
+        /// content pairs; the pages left out are empty strings, as Unity serializes them.
+        /// </summary>
+        public T Event<T>(GameObject host, params string[] popup) where T : GameEvent
+        {
+            T e = (host ? host : events).AddComponent<T>();
+            string[] p = new string[8];
+            for (int i = 0; i < p.Length; i++)
+                p[i] = i < popup.Length ? popup[i] : string.Empty;
+            e.PopupTitle = p[0];
+            e.PopupContent = p[1];
+            e.PopupTitlePage2 = p[2];
+            e.PopupContentPage2 = p[3];
+            e.PopupTitlePage3 = p[4];
+            e.PopupContentPage3 = p[5];
+            e.PopupTitlePage4 = p[6];
+            e.PopupContentPage4 = p[7];
+            return e;
+        }
+
+        /// <summary>A camera shot of the cutscenes: the world position over field (x, y) and, as z, the camera size.</summary>
+        public Vector3 View(float x, float y, float size)
+        {
+            Vector3 p = World(x + 0.5f, y + 0.5f);
+            return new Vector3(p.x, p.y, size);
+        }
+
+        /// <summary>A comic: a cover image (a blank sprite), then a text page (TextAsset) per text.</summary>
+        public static Comics Comic(string name, params string[] texts)
+        {
+            Comics comics = SceneKit.Asset<Comics>(name);
+            comics.Pages = new List<Comics.Page> { new Comics.Page { type = Comics.Page.Type.Image, sprite = SceneKit.Sprite(name + "Cover") } };
+            foreach (string text in texts)
+                comics.Pages.Add(new Comics.Page { type = Comics.Page.Type.Text, textAsset = new TextAsset { name = name + comics.Pages.Count, text = text } });
+            return comics;
         }
 
         // --------------------------------------------------------------------------------------

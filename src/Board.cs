@@ -392,11 +392,12 @@ public class Board : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts the pawn (back) on the board, then pawn.OnRestoreToBoard().
+    /// Puts the pawn (back) on the board, with its owner set as for a new one (a car hidden at the
+    /// level's start joins before its own Start), then pawn.OnRestoreToBoard().
     /// </summary>
     public void RestorePawn(Pawn pawn)
     {
-        Register(pawn);
+        OnCreatePawn(pawn);
         pawn.OnRestoreToBoard();
     }
 

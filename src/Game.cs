@@ -404,6 +404,9 @@ public class Game : MonoBehaviour
         {
             FirstFrame();
         }
+        // Events hold the player's own camera (zoom, drag) during a cutscene or a popup; their
+        // scripted camera moves (SetCamera) still run.
+        mcb.cameraController.enabled = !Events().Exists(e => e.SetCameraPosAndSizeIsBlocked());
         if (finished || mcb.IsPaused)
         {
             return;
@@ -872,11 +875,8 @@ public class Game : MonoBehaviour
                 break;
             case MoveNetData.Type.SetCamera:
                 // v1 is where the camera goes, v2 holds its size and the seconds the glide takes.
-                if (!Events().Exists(e => e.SetCameraPosAndSizeIsBlocked()))
-                {
-                    mcb.cameraController.SetPositionAndZoom(new Vector3(mnd.v1.x, mnd.v1.y, mnd.v2.x), mnd.v2.y);
-                    yield return new WaitForSeconds(mnd.v2.y);
-                }
+                mcb.cameraController.SetPositionAndZoom(new Vector3(mnd.v1.x, mnd.v1.y, mnd.v2.x), mnd.v2.y);
+                yield return new WaitForSeconds(mnd.v2.y);
                 break;
             case MoveNetData.Type.MoveCamera:
                 yield return new WaitForSeconds(mcb.cameraController.SetOnPosition2(mnd.v1.ToVector2(), false));

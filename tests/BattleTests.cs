@@ -17,14 +17,14 @@ public class BattleTests
     [Fact]
     public void ACarMovesToAMarkedField()
     {
-        string screen = Level("Level1", "field 1 3", "field 2 4");
+        string screen = Level("Level6", "field 1 3", "field 2 4");
         Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 2 4 moved", screen);
     }
 
     [Fact]
     public void AFieldOffTheMoveMarksIsNoMove()
     {
-        string screen = Level("Level1", "field 1 3", "field 6 6");
+        string screen = Level("Level6", "field 1 3", "field 6 6");
         Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 3", screen);
         Assert.DoesNotContain("NextTurn", screen.Substring(screen.IndexOf("buttons:")));
     }
@@ -39,7 +39,7 @@ public class BattleTests
     [Fact]
     public void TheAIMovesAndShootsInItsTurn()
     {
-        string screen = Level("Level1", "field 1 3", "field 2 4", "field 3 1", "field 4 2", "click NextTurn");
+        string screen = Level("Level6", "field 1 3", "field 2 4", "field 3 1", "field 4 2", "click NextTurn");
         Assert.Contains("turn 2, active player 0", screen);
         Assert.Contains("car ScavengersFighter owner 1 Fighter HP 2/2 at 5 4", screen);
         Assert.DoesNotContain("car HeroFighter", screen);
@@ -48,7 +48,7 @@ public class BattleTests
     [Fact]
     public void ARocketFliesToItsStartTarget()
     {
-        string screen = Level("Level1", "click LaunchRocket");
+        string screen = Level("Level6", "click LaunchRocket");
         Assert.Contains("rocket owner 0 at 5 7", screen);
         Assert.DoesNotContain("LaunchRocket", screen.Substring(screen.IndexOf("buttons:")));
     }
@@ -65,12 +65,12 @@ public class BattleTests
     [Fact]
     public void AWinRaisesTheCampaignProgress()
     {
-        Play.Start();
-        Play.Run("click SinglePlayer", "click Level1", "click Play", "field 1 3", "field 3 5", "field 3 1", "field 4 3", "click NextTurn",
+        Play.Start("Progress", "6");
+        Play.Run("click SinglePlayer", "click Level6", "click Play", "field 1 3", "field 3 5", "field 3 1", "field 4 3", "click NextTurn",
             "field 4 3", "field 4 5", "field 5 6", "click NextTurn", "field 4 5", "field 3 6", "click NextTurn");
         Assert.Contains("YOU WON!", Play.Screen());
-        Assert.Equal("2", PlayerPrefs.GetString("Progress"));
-        Assert.Contains("scene: Level2", Play.Run("click ResultNext", "screen"));
+        Assert.Equal("7", PlayerPrefs.GetString("Progress"));
+        Assert.Contains("scene: Level7", Play.Run("click ResultNext", "screen"));
     }
 
     [Fact]
@@ -89,14 +89,14 @@ public class BattleTests
     [Fact]
     public void ExitFromThePauseMenuGoesBackToTheMap()
     {
-        Level("Level1");
+        Level("Level6");
         Assert.Contains("scene: CampaignMap", Play.Run("click Pause", "click Exit", "click ExitYes", "screen"));
     }
 
     [Fact]
     public void RestartInTheCampaignReloadsTheLevel()
     {
-        string screen = Level("Level1", "field 1 3", "field 2 4", "click Pause", "click Restart");
+        string screen = Level("Level6", "field 1 3", "field 2 4", "click Pause", "click Restart");
         Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 3", screen);
     }
 

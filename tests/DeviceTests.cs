@@ -14,7 +14,7 @@ public class DeviceTests
     [Fact]
     public void PadCursorStepsOverTheBoardAcceptMovesAndLeftUndoes()
     {
-        Play.Start(MCInput.Type.PadXBox);
+        Play.Start(MCInput.Type.PadXBox, "Progress", "6");
         Play.Run("pad right", "wait 1", "pad right", "pad right");
         string screen = Play.Run("stick up", "stick right", "pad right", "screen");
         Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 5 moved", screen);
@@ -24,16 +24,16 @@ public class DeviceTests
     [Fact]
     public void TouchTapsSelectAndMove()
     {
-        Play.Start(MCInput.Type.Touch);
-        Play.Run("click SinglePlayer", "click Level1", "click Play");
+        Play.Start(MCInput.Type.Touch, "Progress", "6");
+        Play.Run("click SinglePlayer", "click Level6", "click Play");
         Assert.Contains("at 2 4 moved", Play.Run("touch 1 3", "touch 2 4", "screen"));
     }
 
     [Fact]
     public void TouchEmulationTakesTheMouseAsAFinger()
     {
-        Play.Start(MCInput.Type.TouchEmulation);
-        Play.Run("click SinglePlayer", "click Level1", "click Play");
+        Play.Start(MCInput.Type.TouchEmulation, "Progress", "6");
+        Play.Run("click SinglePlayer", "click Level6", "click Play");
         Assert.Contains("at 2 4 moved", Play.Run("field 1 3", "field 2 4", "screen"));
     }
 }

@@ -39,9 +39,9 @@ public class RuleTests
     public void RoadsAreBlockedByObstaclesAndShotsOnlyByThoseThatBlockShots()
     {
         Play.Start("Progress", "6");
-        Play.Run("click SinglePlayer", "click Level1", "click Play");
+        Play.Run("click SinglePlayer", "click Level6", "click Play");
         Board board = Object.FindObjectOfType<Board>();
-        // Level1: a barrier (blocks moves only) at (5, 5), a rock at (2, 7).
+        // Level6: a barrier (blocks moves only) at (5, 5), a rock at (2, 7).
         Assert.False(board.IsRoadClear(-1, 4, 5, 6, 5, false, 0.35f));
         Assert.True(board.IsRoadClear(-1, 4, 5, 6, 5, true, 0.35f));
         Assert.Null(board.FindObstacleOnRoad(new BoardPosition(4, 5), new BoardPosition(6, 5), true));
