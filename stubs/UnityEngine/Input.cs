@@ -149,18 +149,6 @@ namespace UnityEngine
         }
     }
 
-    public class BoxCollider2D : Collider2D
-    {
-        public Vector2 size = Vector2.one;
-        public Vector2 offset = Vector2.zero;
-
-        internal override bool OverlapLocal(Vector2 p)
-        {
-            Vector2 d = p - offset;
-            return Mathf.Abs(d.x) <= size.x / 2f && Mathf.Abs(d.y) <= size.y / 2f;
-        }
-    }
-
     public class PolygonCollider2D : Collider2D
     {
         public Vector2[] points = new Vector2[0];
@@ -180,7 +168,6 @@ namespace UnityEngine
 
     public class SphereCollider : Behaviour
     {
-        public float radius = 0.5f;
     }
 
     public struct RaycastHit2D

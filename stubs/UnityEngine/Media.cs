@@ -73,9 +73,6 @@ namespace UnityEngine
         {
         }
 
-        public Material(Material source)
-        {
-        }
 
         public void SetColor(string name, Color value) { }
         public void SetFloat(string name, float value) { }
@@ -135,7 +132,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public class TextAsset : Object

@@ -457,10 +457,6 @@ namespace UnityEngine
             return worldToLocalMatrix.MultiplyPoint3x4(position);
         }
 
-        public Vector3 TransformPoint(Vector3 position)
-        {
-            return localToWorldMatrix.MultiplyPoint3x4(position);
-        }
     }
 
     /// <summary>A UI transform; the anchored position is the local x and y (anchors at the parent's pivot).</summary>
