@@ -188,13 +188,24 @@ public static class Host
         Settle();
     }
 
-    /// <summary>The pointer moves over the field and the left button goes down for a frame.</summary>
-    static void FieldClick(int x, int y, TextWriter output)
+    /// <summary>The active field (X, Y) under a camera, or null, said to the output.</summary>
+    static Field FindField(int x, int y, TextWriter output)
     {
         Field field = UnityEngine.Object.FindObjectsOfType<Field>().FirstOrDefault(f => f.Is(x, y));
         if (field == null || Camera.main == null)
         {
             output.WriteLine("no field " + x + " " + y);
+            return null;
+        }
+        return field;
+    }
+
+    /// <summary>The pointer moves over the field and the left button goes down for a frame.</summary>
+    static void FieldClick(int x, int y, TextWriter output)
+    {
+        Field field = FindField(x, y, output);
+        if (field == null)
+        {
             return;
         }
         Input.mousePosition = Camera.main.WorldToScreenPoint(field.transform.position);
@@ -205,10 +216,9 @@ public static class Host
     /// <summary>A finger taps board field (X, Y): down in one frame, up in the next.</summary>
     static void Touch(int x, int y, TextWriter output)
     {
-        Field field = UnityEngine.Object.FindObjectsOfType<Field>().FirstOrDefault(f => f.Is(x, y));
-        if (field == null || Camera.main == null)
+        Field field = FindField(x, y, output);
+        if (field == null)
         {
-            output.WriteLine("no field " + x + " " + y);
             return;
         }
         Vector2 position = Camera.main.WorldToScreenPoint(field.transform.position);

@@ -671,17 +671,7 @@ public class Game : MonoBehaviour
         }
 
         ForEachEvent(e => e.OnTurnBegin());
-        if (player.IsHuman && mcb.HudIsActive)
-        {
-            if (mcb.hudGame.gameHudSwitch)
-            {
-                mcb.hudGame.gameHudSwitch.OnPlayerTurnBegin();
-            }
-            else
-            {
-                mcb.hudGame.OnPlayerTurnBegin();
-            }
-        }
+        SwingHud(true);
         aiToMove = player.IsAI;
         List<Car> cars = board.GetMyCars(player);
         SetCurrentCar(player.IsHuman && cars.Count > 0 ? cars[0] : null);
@@ -697,22 +687,43 @@ public class Game : MonoBehaviour
     void EndTurn()
     {
         ForEachEvent(e => e.OnTurnFinish());
-        if (activePlayer.IsHuman && mcb.HudIsActive)
-        {
-            if (mcb.hudGame.gameHudSwitch)
-            {
-                mcb.hudGame.gameHudSwitch.OnPlayerTurnFinish();
-            }
-            else
-            {
-                mcb.hudGame.OnPlayerTurnFinish();
-            }
-        }
+        SwingHud(false);
         activePlayer.HideCursor();
         SetCurrentCar(null);
         if (!CheckFinish())
         {
             BeginTurn(GetNext(activePlayer));
+        }
+    }
+
+    /// <summary>
+    /// A human's HUD (the full one, or the pad's) swings in as their turn begins and out as it ends.
+    /// </summary>
+    void SwingHud(bool turnBegins)
+    {
+        if (!activePlayer.IsHuman || !mcb.HudIsActive)
+        {
+            return;
+        }
+        GameHUDSwitch hudSwitch = mcb.hudGame.gameHudSwitch;
+        if (hudSwitch)
+        {
+            if (turnBegins)
+            {
+                hudSwitch.OnPlayerTurnBegin();
+            }
+            else
+            {
+                hudSwitch.OnPlayerTurnFinish();
+            }
+        }
+        else if (turnBegins)
+        {
+            mcb.hudGame.OnPlayerTurnBegin();
+        }
+        else
+        {
+            mcb.hudGame.OnPlayerTurnFinish();
         }
     }
 
