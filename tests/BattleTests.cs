@@ -114,4 +114,27 @@ public class BattleTests
     {
         return string.Join("\n", System.Array.FindAll(screen.Split('\n'), l => l.StartsWith("car ")));
     }
+
+    [Fact]
+    public void NextUnitSelectsThePlayersOtherCar()
+    {
+        string screen = Level("Level3", "click NextUnit");
+        Assert.Contains("current car HeroHeavy", screen);
+    }
+
+    [Fact]
+    public void GarageUpgradesWidenTheCampaignCarsMoves()
+    {
+        string plain = Level("Level3");
+        Play.Start("Progress", "6", "GarageCar0", "1");
+        Play.Run("click SinglePlayer", "click Level3", "click Play");
+        string upgraded = Play.Screen();
+        Assert.True(Marks(upgraded) > Marks(plain));
+    }
+
+    static int Marks(string screen)
+    {
+        string line = System.Array.Find(screen.Split('\n'), l => l.StartsWith("move marks:"));
+        return line.Split(' ').Length - 2;
+    }
 }

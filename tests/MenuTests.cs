@@ -78,4 +78,14 @@ public class MenuTests
         Assert.Contains("StoryPage2Text", next);
         Assert.DoesNotContain("StoryPage3Text", Play.Run("click NextPage", "screen"));
     }
+
+    [Fact]
+    public void CreditsAndControlsOpenAndGoBackToTheMenu()
+    {
+        Play.Start();
+        Assert.Contains("buttons: Back\n", Play.Run("click Credits", "screen"));
+        Assert.Contains("buttons: SinglePlayer", Play.Run("click Back", "screen"));
+        Assert.Contains("buttons: Back\n", Play.Run("click Controls", "screen"));
+        Assert.Contains("buttons: SinglePlayer", Play.Run("click Back", "screen"));
+    }
 }
