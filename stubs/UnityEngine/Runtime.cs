@@ -81,7 +81,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         /// <summary>The file the preferences live in; the host or a test may point it elsewhere before first use.</summary>
-        public static string FilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CarCombat", "PlayerPrefs.txt");
+        public static string FilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "CarCombat", "PlayerPrefs.txt");
 
         static Dictionary<string, string> values;
 
