@@ -34,6 +34,8 @@ public static class Host
             if (!Execute(line, Console.Out))
                 break;
         }
+        // As the engine does when the player quits: every object is destroyed (and saves what it keeps).
+        Engine.Reset();
     }
 
     /// <summary>Registers the scenes, loads LoadingScreen and runs until the first menu stands.</summary>
@@ -97,6 +99,7 @@ public static class Host
             case "zoom":
                 if (parts.Length == 2 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float zoom))
                 {
+                    Input.SetAxis("Mouse ScrollWheel", zoom);
                     Input.SetAxis("Right Stick Vertical", zoom);
                     Settle();
                 }

@@ -137,4 +137,15 @@ public class BattleTests
         string line = System.Array.Find(screen.Split('\n'), l => l.StartsWith("move marks:"));
         return line.Split(' ').Length - 2;
     }
+
+    [Fact]
+    public void TheWheelZoomsTheCameraAndTheZoomIsKept()
+    {
+        Level("Level3");
+        float size = Camera.main.orthographicSize;
+        Play.Run("zoom 0.1");
+        Assert.True(Camera.main.orthographicSize < size);
+        Play.Restart();
+        Assert.True(Zalronex.Core.PortablePlayerPrefs.GetLastCameraSize() < 6.5f);
+    }
 }

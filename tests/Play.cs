@@ -18,6 +18,8 @@ static class Play
 
     public static void Start(MCInput.Type input, params string[] prefs)
     {
+        // The last start's objects go first: destroyed, they save into the last file.
+        Engine.Reset();
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "carcombat-tests", Path.GetRandomFileName(), "PlayerPrefs.txt");
         PlayerPrefs.Reload();
         for (int i = 0; i + 1 < prefs.Length; i += 2)
@@ -26,15 +28,15 @@ static class Play
         Boot(input);
     }
 
-    /// <summary>A restart: the PlayerPrefs file of the last start is read again.</summary>
+    /// <summary>A restart: the objects are destroyed (saving as they go) and the file is read again.</summary>
     public static void Restart()
     {
+        Engine.Reset();
         Boot(MCInput.Type.Mouse);
     }
 
     static void Boot(MCInput.Type input)
     {
-        Engine.Reset();
         PlayerPrefs.Reload();
         Host.InputType = input;
         Host.Boot();
