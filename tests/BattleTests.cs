@@ -7,24 +7,17 @@ using Xunit;
 /// </summary>
 public class BattleTests
 {
-    static string Level(string name, params string[] commands)
-    {
-        Play.Start("Progress", "6");
-        Play.Run("click SinglePlayer", "click " + name, "click Play");
-        return Play.Run(commands) + Play.Screen();
-    }
-
     [Fact]
     public void ACarMovesToAMarkedField()
     {
-        string screen = Level("Level6", "field 1 3", "field 2 4");
+        string screen = Play.Level("Level6", "field 1 3", "field 2 4");
         Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 2 4 moved", screen);
     }
 
     [Fact]
     public void AFieldOffTheMoveMarksIsNoMove()
     {
-        string screen = Level("Level6", "field 1 3", "field 6 6");
+        string screen = Play.Level("Level6", "field 1 3", "field 6 6");
         Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 3", screen);
         Assert.DoesNotContain("NextTurn", screen.Substring(screen.IndexOf("buttons:")));
     }
@@ -32,14 +25,14 @@ public class BattleTests
     [Fact]
     public void AShotDamagesTheTarget()
     {
-        string screen = Level("Level3", "field 1 2", "field 3 4", "field 5 7");
+        string screen = Play.Level("Level3", "field 1 2", "field 3 4", "field 5 7");
         Assert.Contains("car Nomads2Heavy owner 1 Heavy HP 2/4 at 5 7", screen);
     }
 
     [Fact]
     public void TheAIMovesAndShootsInItsTurn()
     {
-        string screen = Level("Level6", "field 1 3", "field 2 4", "field 3 1", "field 4 2", "click NextTurn");
+        string screen = Play.Level("Level6", "field 1 3", "field 2 4", "field 3 1", "field 4 2", "click NextTurn");
         Assert.Contains("turn 2, active player 0", screen);
         Assert.Contains("car ScavengersFighter owner 1 Fighter HP 2/2 at 5 4", screen);
         Assert.DoesNotContain("car HeroFighter", screen);
@@ -48,7 +41,7 @@ public class BattleTests
     [Fact]
     public void ARocketFliesToItsStartTarget()
     {
-        string screen = Level("Level6", "click LaunchRocket");
+        string screen = Play.Level("Level6", "click LaunchRocket");
         Assert.Contains("rocket owner 0 at 5 7", screen);
         Assert.DoesNotContain("LaunchRocket", screen.Substring(screen.IndexOf("buttons:")));
     }
@@ -56,7 +49,7 @@ public class BattleTests
     [Fact]
     public void ABerserkRamsAndCrushesTheCarOnItsTarget()
     {
-        string screen = Level("Level3", "field 1 2", "field 3 4", "field 5 7", "field 2 4", "field 3 5", "field 4 1", "field 5 3",
+        string screen = Play.Level("Level3", "field 1 2", "field 3 4", "field 5 7", "field 2 4", "field 3 5", "field 4 1", "field 5 3",
             "click NextTurn", "field 3 5", "field 4 5", "field 4 5", "field 5 3", "field 5 5");
         Assert.Contains("YOU WON!", screen);
         Assert.Contains("Stats0CarsRammed: 1", screen);
@@ -89,14 +82,14 @@ public class BattleTests
     [Fact]
     public void ExitFromThePauseMenuGoesBackToTheMap()
     {
-        Level("Level6");
+        Play.Level("Level6");
         Assert.Contains("scene: CampaignMap", Play.Run("click Pause", "click Exit", "click ExitYes", "screen"));
     }
 
     [Fact]
     public void RestartInTheCampaignReloadsTheLevel()
     {
-        string screen = Level("Level6", "field 1 3", "field 2 4", "click Pause", "click Restart");
+        string screen = Play.Level("Level6", "field 1 3", "field 2 4", "click Pause", "click Restart");
         Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 3", screen);
     }
 
@@ -118,14 +111,14 @@ public class BattleTests
     [Fact]
     public void NextUnitSelectsThePlayersOtherCar()
     {
-        string screen = Level("Level3", "click NextUnit");
+        string screen = Play.Level("Level3", "click NextUnit");
         Assert.Contains("current car HeroHeavy", screen);
     }
 
     [Fact]
     public void GarageUpgradesWidenTheCampaignCarsMoves()
     {
-        string plain = Level("Level3");
+        string plain = Play.Level("Level3");
         Play.Start("Progress", "6", "GarageCar0", "1");
         Play.Run("click SinglePlayer", "click Level3", "click Play");
         string upgraded = Play.Screen();
@@ -141,7 +134,7 @@ public class BattleTests
     [Fact]
     public void TheWheelZoomsTheCameraAndTheZoomIsKept()
     {
-        Level("Level3");
+        Play.Level("Level3");
         float size = Camera.main.orthographicSize;
         Play.Run("zoom 0.1");
         Assert.True(Camera.main.orthographicSize < size);

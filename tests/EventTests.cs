@@ -4,17 +4,10 @@ using Xunit;
 /// <summary>Scripted level events: the tutorial's vetoes, comics that bring in cars, cutscene cameras.</summary>
 public class EventTests
 {
-    static string Level(string name, params string[] commands)
-    {
-        Play.Start("Progress", "6");
-        Play.Run("click SinglePlayer", "click " + name, "click Play");
-        return Play.Run(commands) + Play.Screen();
-    }
-
     [Fact]
     public void TheTutorialRefusesAMoveOffItsMarkedField()
     {
-        string screen = Level("Level2", "click GotIt", "click GotIt", "field 2 3");
+        string screen = Play.Level("Level2", "click GotIt", "click GotIt", "field 2 3");
         Assert.Contains("Move into position to attack.", screen);
         Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 1 3\n", screen);
         Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 3 4 moved", Play.Run("field 3 4", "screen"));
@@ -23,7 +16,7 @@ public class EventTests
     [Fact]
     public void AComicOnTheTriggerFieldBringsInTheHiddenCars()
     {
-        string before = Level("Level4", "click ComicsNext", "click ComicsNext", "click ComicsNext");
+        string before = Play.Level("Level4", "click ComicsNext", "click ComicsNext", "click ComicsNext");
         Assert.DoesNotContain("HeroBerserk", before);
         string after = Play.Run("field 3 3", "click ComicsNext", "screen");
         Assert.Contains("ComicsText: An ambush! And help is coming.", after);
@@ -34,7 +27,7 @@ public class EventTests
     [Fact]
     public void TheBossCutSceneShowsTheArenaUntilAccepted()
     {
-        Assert.Contains("This is a BOSS.", Level("Level5"));
+        Assert.Contains("This is a BOSS.", Play.Level("Level5"));
         Transform camera = Camera.main.transform;
         Assert.Equal(4f, Camera.main.orthographicSize, 3);
         Assert.Equal(6.5f, camera.position.x, 3);

@@ -42,6 +42,14 @@ static class Play
         Host.Boot();
     }
 
+    /// <summary>A start at progress 6, then the campaign level played with the commands; what they print and the screen.</summary>
+    public static string Level(string name, params string[] commands)
+    {
+        Start("Progress", "6");
+        Run("click SinglePlayer", "click " + name, "click Play");
+        return Run(commands) + Screen();
+    }
+
     public static string Run(params string[] commands)
     {
         StringWriter output = new StringWriter();
