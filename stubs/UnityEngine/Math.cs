@@ -547,52 +547,36 @@ namespace UnityEngine
         public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
         public Color Evaluate(float time)
         {
             Color c = Color.white;
             if (colorKeys != null && colorKeys.Length > 0)
             {
-                c = colorKeys[0].color;
-                for (int i = 0; i < colorKeys.Length; i++)
-                {
-                    if (time >= colorKeys[i].time)
-                    {
-                        c = colorKeys[i].color;
-                        if (i + 1 < colorKeys.Length && time < colorKeys[i + 1].time)
-                        {
-                            float t = (time - colorKeys[i].time) / (colorKeys[i + 1].time - colorKeys[i].time);
-                            c = Color.Lerp(colorKeys[i].color, colorKeys[i + 1].color, t);
-                            break;
-                        }
-                    }
-                }
+                float t = Segment(time, colorKeys.Length, k => colorKeys[k].time, out int i, out int j);
+                c = Color.Lerp(colorKeys[i].color, colorKeys[j].color, t);
             }
-            float a = 1f;
             if (alphaKeys != null && alphaKeys.Length > 0)
             {
-                a = alphaKeys[0].alpha;
-                for (int i = 0; i < alphaKeys.Length; i++)
-                {
-                    if (time >= alphaKeys[i].time)
-                    {
-                        a = alphaKeys[i].alpha;
-                        if (i + 1 < alphaKeys.Length && time < alphaKeys[i + 1].time)
-                        {
-                            float t = (time - alphaKeys[i].time) / (alphaKeys[i + 1].time - alphaKeys[i].time);
-                            a = Mathf.LerpUnclamped(alphaKeys[i].alpha, alphaKeys[i + 1].alpha, t);
-                            break;
-                        }
-                    }
-                }
+                float t = Segment(time, alphaKeys.Length, k => alphaKeys[k].time, out int i, out int j);
+                c.a = Mathf.LerpUnclamped(alphaKeys[i].alpha, alphaKeys[j].alpha, t);
             }
-            c.a = a;
+            else
+            {
+                c.a = 1f;
+            }
             return c;
+        }
+
+        /// <summary>The keys around time (the first before all, the last after all) and how far between them.</summary>
+        static float Segment(float time, int count, Func<int, float> keyTime, out int i, out int j)
+        {
+            i = 0;
+            while (i + 1 < count && keyTime(i + 1) <= time)
+                i++;
+            j = Math.Min(i + 1, count - 1);
+            if (j == i || time <= keyTime(i))
+                return 0f;
+            return (time - keyTime(i)) / (keyTime(j) - keyTime(i));
         }
     }
 }
