@@ -134,7 +134,8 @@ public static class BattleScenes
     /// <summary>
     /// Level1, driving: select the highlighted car, its three scripted moves (turns 1-3); the
     /// enemy's route reaching 6,11 in its second turn brings in a second car, which the game
-    /// selects after each move of the first (only the first can be picked); turn 4 runs the
+    /// selects after each move of the first (the scripted moves refuse any other car until the
+    /// third, then either can be picked); turn 4 runs the
     /// first to a designated point, turn 5 makes the second speed up (popup of two pages), turn 6
     /// refuses its deadly fields. The level cannot end before turn 7; the enemy crashes at the
     /// edge before that.
@@ -157,7 +158,6 @@ public static class BattleScenes
         moves.targetFieldMarkerPrefab = b.Marker;
         moves.IconMouseL = mouse;
         moves.IconLeftStick = stick;
-        b.Event<GameEventDisableChangeCar>(null).targetCar = car;
 
         GameEventComics join = b.Event<GameEventComics>(null);
         join.igniter = b.LevelCar(2);

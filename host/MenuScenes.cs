@@ -69,13 +69,16 @@ public static class MenuScenes
         SceneKit.Add<GarageData>("GarageData");
     }
 
-    /// <summary>A loading door: an Animator with the states "Open"/"Close" and the closing sound.</summary>
+    /// <summary>
+    /// A loading door: an Animator with the states "Open"/"Close" and the closing sound; the end of
+    /// "Close" calls GateDoor.OnCloseFinished, the clip's animation event.
+    /// </summary>
     static GameObject Door(string name, Transform parent)
     {
         GameObject door = SceneKit.Ui(name, parent);
         door.AddComponent<Image>();
-        door.AddComponent<Animator>();
         GateDoor gateDoor = door.AddComponent<GateDoor>();
+        door.AddComponent<Animator>().Played = state => { if (state == "Close") gateDoor.OnCloseFinished(); };
         gateDoor.onCloseAudioClip = SceneKit.Clip(name + "Close");
         return door;
     }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's sound, particles, rendering and animation components
-// (UnityEngine). Nothing is heard or drawn here: each one holds what the scripts set. Written for
+// (UnityEngine). Nothing is heard or drawn here: each one holds what the scripts set, and an
+// Animator tells the host which state it plays. Written for
 // this project from the members its scripts and the host call.
 using System;
 
@@ -126,7 +127,13 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public void Play(string stateName) { }
+        /// <summary>Told of each state played: the host's stand-in for a clip's animation events.</summary>
+        public Action<string> Played;
+
+        public void Play(string stateName)
+        {
+            Played?.Invoke(stateName);
+        }
     }
 
     public class TextMesh : Component
