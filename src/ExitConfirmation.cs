@@ -73,4 +73,9 @@ public class ExitConfirmation : GameHudPopup {
 		yield return new WaitForEndOfFrame();
 		on = false;
 	}
+
+	void Update() {
+		if (on)
+			MCInput.UINavigationProceed(mcb.EventSystem, ref currentSelectedItem, 0);
+	}
 }

@@ -9,6 +9,7 @@ public class TutorialRulesPopup : MonoBehaviour
     public Text ContentText;
 
     public Button GotItButton;
+    public Selectable currentSelectedItem;
 
     //make sure will also return true on frame that is not yet hidden because of slide or something
     private bool justHidden = false;
@@ -81,7 +82,12 @@ public class TutorialRulesPopup : MonoBehaviour
         justHidden = false;
     }
 
+	/// <summary>
+	/// The pad navigates the shown popup once it has finished sliding in.
+	/// </summary>
 	void Update()
 	{
+		if (pauseMenuPanel.IsShowed && pauseMenuPanel.FinishedSliding)
+			MCInput.UINavigationProceed(MadCarnageBase.GetInstance().EventSystem, ref currentSelectedItem, 0);
 	}
 }

@@ -22,6 +22,27 @@ public class DeviceTests
     }
 
     [Fact]
+    public void PadAnswersTheExitQuestion()
+    {
+        Play.Start(MCInput.Type.PadXBox, "Progress", "6");
+        Play.Run("pad right", "wait 1", "pad right", "pad right", "pad plus", "stick down", "stick down", "stick down", "pad right");
+        Assert.Contains("selected: ExitNo", Play.Screen());
+        Assert.DoesNotContain("ExitYes", Play.Run("pad right", "screen"));
+        Play.Run("stick up", "stick down", "stick down", "stick down", "pad right", "stick up");
+        Assert.Contains("scene: CampaignMap", Play.Run("pad right", "screen"));
+    }
+
+    [Fact]
+    public void PadTurnsTheTutorialRulesPagesAndClosesThem()
+    {
+        Play.Start(MCInput.Type.PadXBox, "Progress", "2");
+        Assert.Contains("RulesTitle: Weapons", Play.Run("pad right", "wait 1", "pad right", "pad right", "wait 1", "pad right", "screen"));
+        string closed = Play.Run("pad right", "screen");
+        Assert.DoesNotContain("RulesTitle", closed);
+        Assert.Contains("Move into position to attack.", closed);
+    }
+
+    [Fact]
     public void TouchTapsSelectAndMove()
     {
         Play.Start(MCInput.Type.Touch, "Progress", "6");
