@@ -582,6 +582,7 @@ public class DropZoneGamePhaseZero : MonoBehaviour
             game.ActivePlayer = enemyPlayer;
             MadCarnageBase mcb = MadCarnageBase.GetInstance();
             mcb.hudGame.dropZoneHUD.UpdateAll();
+            UpdateTurnInfoText();
         }
         else
         {

@@ -11,7 +11,7 @@ using UnityEngine;
 /// Rules that the pawns leave to the game:
 /// - every car moves once a turn along a move of its move tree, and may fire each weapon as often as
 ///   its ShotsOnTurn allows; a turn ends when all of the player's cars have moved;
-/// - a car with no landing field left (MovablePawn.IsOutsideLevel) crashes at its turn's start;
+/// - a car with no move left in its move tree crashes at its turn's start;
 /// - a ram (a Ramming move of a car that CanRam) hits every enemy car on its road for damage equal
 ///   to the rammer's health, and crushes the one standing on the target field; a 4th level Berserk
 ///   (Petrol bombs) also deals 1 damage to every car around each rammed one;
@@ -280,7 +280,7 @@ public class Game : MonoBehaviour
         }
         UpdateFieldMarks();
         mcb.OnCurrentCarChanged(car);
-        mcb.UpdateUnitHUD();
+        mcb.UpdateHUD();
     }
 
     /// <summary>
@@ -362,7 +362,8 @@ public class Game : MonoBehaviour
 
     static List<GameEvent> Events()
     {
-        return new List<GameEvent>(FindObjectsOfType<GameEvent>());
+        // An expired event is never processed.
+        return new List<GameEvent>(FindObjectsOfType<GameEvent>()).FindAll(e => !e.IsExpired);
     }
 
     static void ForEachEvent(System.Action<GameEvent> hook)
@@ -651,9 +652,10 @@ public class Game : MonoBehaviour
         {
             car.OnNextRoundBegins();
             car.OnMyTurnBegins();
-            if (car.IsOutsideLevel())
+            car.FindMoves(1, false);
+            if (car.MovesTree.NumberOfChildren == 0)
             {
-                // No field is left to land on: the car crashes.
+                // No move is left (the dangerous mark of its last move): the car crashes.
                 Wreck(car, null, false);
             }
         }
@@ -1018,6 +1020,11 @@ public class Game : MonoBehaviour
         }
 
         ForEachEvent(e => e.OnMoveFinish(pmd));
+        if (car && car == currentCar)
+        {
+            // The car stays selected: the events hear of it again on its new field.
+            ForEachEvent(e => e.OnCarActivated(car));
+        }
         if (autoShot && car && !car.IsDead())
         {
             Car enemy = board.Cars.Find(c => c.OwnerID != car.OwnerID && car.FindWeaponToAttack(c) && car.CanShoot());
@@ -1132,7 +1139,8 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// The rocket leaves its car and flies at once to its start target.
+    /// The rocket leaves its car and flies at once to its start target, or to the first pawn on
+    /// its road there.
     /// </summary>
     void RunLaunchRocket(Car car)
     {
@@ -1145,7 +1153,8 @@ public class Game : MonoBehaviour
         Rocket rocket = car.LaunchRocket();
         rockets.Add(rocket);
         car.Owner.gameStat.RocketsFired++;
-        if (board.FieldExist(rocket.InStartTarget))
+        // Off the board, the start target still gives the road to the first car or obstacle on it.
+        if (board.FieldExist(rocket.InStartTarget) || board.FindFirstPawnOnRoad(rocket, rocket.InStartTarget, true))
         {
             orders.Insert(0, new Order { data = new MoveNetData(MoveNetData.Type.Move, rocket.boardPosition, rocket.InStartTarget), pawn = rocket });
         }

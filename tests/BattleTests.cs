@@ -47,6 +47,25 @@ public class BattleTests
     }
 
     [Fact]
+    public void ARocketHitsTheCarAheadThoughItsStartTargetIsOffTheBoard()
+    {
+        string screen = Play.Level("Level3", "field 1 2", "field 2 3", "field 2 4", "field 3 4", "field 4 1", "field 5 3", "click NextTurn",
+            "field 5 3", "field 5 4", "click LaunchRocket");
+        Assert.Contains("car Nomads2Heavy owner 1 Heavy HP 1/4 at 5 5", screen);
+    }
+
+    [Fact]
+    public void ACarWithMovesLeftDoesNotCrash()
+    {
+        Play.Start();
+        Play.Run("click Skirmish", "click Player1", "click Play", "click Deploy0Fighter", "field 2 4", "click Deploy1Fighter", "field 8 3",
+            "click Deploy0Heavy", "field 1 5", "click Deploy1Heavy", "field 8 6", "field 2 7", "field 1 5", "field 2 5", "click NextTurn",
+            "field 7 3", "field 8 6", "field 7 6", "click NextTurn", "field 2 7", "field 2 9", "field 2 5", "field 3 5", "click NextTurn",
+            "field 7 3", "field 6 3", "field 7 6", "field 7 7", "click NextTurn");
+        Assert.Contains("car HeroFighter owner 0 Fighter HP 2/2 at 2 9", Play.Screen());
+    }
+
+    [Fact]
     public void ABerserkRamsAndCrushesTheCarOnItsTarget()
     {
         string screen = Play.Level("Level3", "field 1 2", "field 3 4", "field 5 7", "field 2 4", "field 3 5", "field 4 1", "field 5 3",
