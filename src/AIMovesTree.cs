@@ -374,7 +374,7 @@ public class GameState
                     _moveVect.Set(_moveVectorX, _moveVectorY);
                     //ponieważ szukamy najprostszej drogi dojazdu do celu to nie zmieni to w żaden sposób wyniku testu czy dane pole jest dojezdne 
                     _moveVect = _moveVect.normalized;
-                    var angle_rad = Mathf.Acos(Vector2.Dot(_moveVect, _pseudoSpeedVector2Normalized));
+                    var angle_rad = Mathf.Acos(Mathf.Clamp(Vector2.Dot(_moveVect, _pseudoSpeedVector2Normalized), -1f, 1f));
                     // The epsilon lets a turn of exactly the maximum steer angle pass despite
                     // rounding in Acos.
                     var isInRangeSteer = (angle_rad < cs.car.maxSteerAngleInRadians) || (Mathf.Abs(angle_rad - cs.car.maxSteerAngleInRadians) < Utils.FloatEpislon);
@@ -822,16 +822,7 @@ public class SimBoard
             }
             else
             {
-                nextTurnState.Data.WorstPlayersConditionInChildren[0] = Mathf.Min(
-                    nextTurnState.Data.WorstPlayersConditionInChildren[0],
-                    finalState.Data.PlayersCondition[0]
-                );
-
-                nextTurnState.Data.WorstPlayersConditionInChildren[1] = Mathf.Min(
-                    nextTurnState.Data.WorstPlayersConditionInChildren[1],
-                    finalState.Data.PlayersCondition[1]
-                );
-
+                // A lower leaf records its turn level; the minima are applied after the tests.
                 if (nextTurnState.Data.WorstPlayersConditionInChildren[0] > finalState.Data.PlayersCondition[0])
                 {
                     nextTurnState.Data.WorstPlayersConditionInChildren[0] = finalState.Data.PlayersCondition[0];
@@ -843,6 +834,16 @@ public class SimBoard
                     nextTurnState.Data.WorstPlayersConditionInChildren[1] = finalState.Data.PlayersCondition[1];
                     nextTurnState.Data.WorstPlayersConditionInChildrenTurns[1] = finalState.Level;
                 }
+
+                nextTurnState.Data.WorstPlayersConditionInChildren[0] = Mathf.Min(
+                    nextTurnState.Data.WorstPlayersConditionInChildren[0],
+                    finalState.Data.PlayersCondition[0]
+                );
+
+                nextTurnState.Data.WorstPlayersConditionInChildren[1] = Mathf.Min(
+                    nextTurnState.Data.WorstPlayersConditionInChildren[1],
+                    finalState.Data.PlayersCondition[1]
+                );
             }
         }
 

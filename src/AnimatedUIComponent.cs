@@ -82,13 +82,14 @@ public class AnimatedUIComponent : MonoBehaviour, IAnimatableUI, ISelectHandler,
 
         Register();
 
-        if (m_AnimationStartType == AnimationStartType.ON_START) {
-            StartCoroutine(AnimationCoroutine());
-        }
-
+        // The original colours are read before an ON_START run can tint them.
         if (CanWeColorize()) {
             m_OriginalColors = new Color[m_ComponentsToColorize.Length];
             AssignComponentsOriginalColors();
+        }
+
+        if (m_AnimationStartType == AnimationStartType.ON_START) {
+            StartCoroutine(AnimationCoroutine());
         }
 	}
 
@@ -115,7 +116,7 @@ public class AnimatedUIComponent : MonoBehaviour, IAnimatableUI, ISelectHandler,
         {
             StopAllCoroutines();
             m_ReturnInProgress = true;
-            StartCoroutine(AnimationCoroutine());
+            StartCoroutine(AnimationCoroutine(true));
         }
     }
 
@@ -173,9 +174,9 @@ public class AnimatedUIComponent : MonoBehaviour, IAnimatableUI, ISelectHandler,
             yield return 0;
         }
 		
-        // TIMEOUT chains a return run. LOOP flips direction on each run, and once Stop has set the
-        // flag it always returns. ON_DESELECT stops here and waits for OnDeselect.
-        if ( m_AnimationEndType == AnimationEndType.TIMEOUT ) {
+        // TIMEOUT chains one return run after the first. LOOP flips direction on each run, and once
+        // Stop has set the flag it always returns. ON_DESELECT stops here and waits for OnDeselect.
+        if ( m_AnimationEndType == AnimationEndType.TIMEOUT && !lastCoroutine ) {
             m_ReturnInProgress = true;
             StartCoroutine(AnimationCoroutine(true));
         } else if ( m_AnimationEndType == AnimationEndType.LOOP ) {

@@ -343,7 +343,7 @@ public class Board : MonoBehaviour
                 {
                     continue;
                 }
-                float angle = Mathf.Acos(Vector2.Dot(new Vector2(moveX, moveY).normalized, speedNormalized));
+                float angle = Mathf.Acos(Mathf.Clamp(Vector2.Dot(new Vector2(moveX, moveY).normalized, speedNormalized), -1f, 1f));
                 bool angleIsCorrect = angle < car.maxSteerAngleInRadians || Mathf.Abs(angle - car.maxSteerAngleInRadians) < Utils.FloatEpislon;
                 if (!angleIsCorrect || !IsRoadClear(car.MyID, toX, toY, targetX, targetY, car.IgnoreObstaclesWhenMove, car.Radius))
                 {

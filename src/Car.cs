@@ -223,6 +223,11 @@ public class Car : MovablePawn
             {
                 MaxHealth += ExtraHP;
                 CurrentHealth = MaxHealth;
+                // The bar was built from the smaller MaxHealth above.
+                if (!isGhost)
+                {
+                    hpBar.Create((int)MaxHealth, -1);
+                }
             }
         }
 
@@ -498,7 +503,7 @@ public class Car : MovablePawn
                 // Steering limit: the angle between the new move and the old speed must not exceed
                 // maxSteerAngleInRadians. The epsilon lets an angle that lands exactly on the
                 // limit through despite rounding.
-                float angle = Mathf.Acos(Vector2.Dot(_moveVect.normalized, this._pseudoSpeedVector2Normalized));
+                float angle = Mathf.Acos(Mathf.Clamp(Vector2.Dot(_moveVect.normalized, this._pseudoSpeedVector2Normalized), -1f, 1f));
                 bool r2 =angle < maxSteerAngleInRadians || Mathf.Abs(angle - maxSteerAngleInRadians) < Utils.FloatEpislon;
 
                 if (!r2)
@@ -780,8 +785,6 @@ public class Car : MovablePawn
         }
         else
         {
-            lastWorldPosition = transform.position;
-
             Vector3 current = transform.position;
             Vector3 last = lastWorldPosition;
 
@@ -789,6 +792,8 @@ public class Car : MovablePawn
             float f = Utils.GetEuler(t, new Vector2(1F, 0F));
             Debug.Log(f.ToString("F3"));
             view.Angle = f;
+
+            lastWorldPosition = transform.position;
         }
     }
 

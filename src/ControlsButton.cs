@@ -10,7 +10,7 @@ public class ControlsButton : MonoBehaviour {
 	public ControlsButton() {}
 
 	/// <summary>
-	/// Starts hidden at local y 70. onOff stays false until a show animation finishes.
+	/// Starts hidden at local y 70. onOff stays false until Show.
 	/// </summary>
 	private void Awake() {
 		Vector3 lp = transform.localPosition;
@@ -20,16 +20,21 @@ public class ControlsButton : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns false if already shown. onOff changes only when an animation ends.
+	/// Returns false if already shown or showing. onOff changes when an animation starts, and the
+	/// new animation stops the running one.
 	/// </summary>
 	public bool Show() {
 		if(onOff) return false;
+		onOff = true;
+		StopAllCoroutines();
 		StartCoroutine(ShowAnim());
 		return true;
 	}
 
 	public void Hide() {
 		if(!onOff) return;
+		onOff = false;
+		StopAllCoroutines();
 		StartCoroutine( HideAnim() );
 	}
 

@@ -71,7 +71,7 @@ public class FieldCursorOver : MonoBehaviour {
 
   private void Awake() {
 
-    StartMarker.swFields.Stop();
+    StartMarker.swFields.Start();
 
     mySpriteRenderer = GetComponent<SpriteRenderer>();
 

@@ -75,6 +75,7 @@ public class GameEventCutSceneBerserkRam : GameEvent
 	{
 		if (AcceptActive)
 		{
+			AcceptActive = false;
 			MadCarnageBase mcb = MadCarnageBase.GetInstance();
 			mcb.hudTutorial.Hide(this);
 		}

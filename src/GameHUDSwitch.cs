@@ -22,7 +22,7 @@ public class GameHUDSwitch : MonoBehaviour {
 	public void OnStart (float waitDuration) {
 		StartCoroutine( this.ShowAnim(waitDuration) );
 		// Unblocks the unit HUD only once both the wait and the show animation have elapsed.
-		gameHUDSwitchUnitHUD.WaitAndUnblocked(waitDuration + showHideDuration);
+		gameHUDSwitchUnitHUD.WaitAndUnblocked(Mathf.Max(waitDuration, 0f) + showHideDuration);
 	}
 
 	public void OnPlayerTurnBegin() {

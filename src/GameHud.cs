@@ -108,9 +108,9 @@ public class GameHud : MonoBehaviour {
             PauseButton.transform.localEulerAngles = new Vector3( 0f, 0f, 90f );
             
             StartCoroutine( ShowAnim( waitDuration ) );
-            // Unit input stays blocked until the buttons have finished animating in; with the
-            // default -1 wait and 0.5s duration that is -0.5s, so the value can be negative.
-            unitHUD.WaitAndUnblocked( waitDuration + showHideDuration );
+            // Unit input stays blocked until the buttons have finished animating in; ShowAnim
+            // waits only for a positive wait, so the default -1 counts as none.
+            unitHUD.WaitAndUnblocked( Mathf.Max( waitDuration, 0f ) + showHideDuration );
         }
     }
 
@@ -371,7 +371,7 @@ public class GameHud : MonoBehaviour {
         
 		// The tribe name and colour are read below, so this branch needs an active player with a
 		// tribe.
-		if( game == null || game.ActivePlayer != null && game.ActivePlayer.tribe != null )
+		if( game != null && game.ActivePlayer != null && game.ActivePlayer.tribe != null )
         {
 			string shortName = string.Empty;
 			
@@ -390,7 +390,7 @@ public class GameHud : MonoBehaviour {
 				
 			turnInfoTextBackground.Set( TurnInfoText, shortName, cl );
         }
-        else
+        else if( game != null )
         {
 			TurnInfoText.text = string.Format( "Turn: {0} Player: {1}", 
 				game.TurnNumber, "---" );
@@ -409,7 +409,7 @@ public class GameHud : MonoBehaviour {
         
         // While the skirmish drop-zone phase is active the button is hidden outright and its
         // interactable state is left alone.
-        if (game.IsSkirmish 
+        if (game != null && game.IsSkirmish 
             && game.dropZoneGamePhaseZero.IsActive
             && game.dropZoneGamePhaseZero.IsActive)
         {

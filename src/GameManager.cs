@@ -89,8 +89,8 @@ public class GameManager : Singleton<GameManager>
                 ret = 0;
                 break;
             case CampaignLevelResult.HumanWin:
-                // Unlock next level
-                if (CurrentLevel == PlayerProgress - 1)
+                // Unlock next level, if there is one
+                if (CurrentLevel == PlayerProgress - 1 && PlayerProgress < 21)
                 {
                     PlayerProgress++;
                     // clamp it

@@ -71,11 +71,13 @@ public class GamePauseMenu : GameHudPopup
 			MCPlayerHID hid = MCInput.GetHID(PlayerHidIndex);
 			if (hid != null)
 			{
-				// The Menu button closes the pause menu only after the slide has finished, so the
-				// same press cannot reopen and close it mid-slide.
+				// The Menu button closes the pause menu, with the controls popup if it is open, only
+				// after the slide has finished, so the same press cannot reopen and close it mid-slide.
 				if (pauseMenuPanel.FinishedSliding
 					&& hid.ButtonMenuDown())
 				{
+					if (IsInControlsPopup)
+						HideControls();
 					Resume();
 					return;
 				}

@@ -290,7 +290,7 @@ public class GameResultMessageBoxJEBANARASA : SlideablePopup
 				if (isLastLevel)
 				{
 					NextButton.gameObject.SetActive(false);
-					NextButton.GetComponentInChildren<Text>().text = "???NEXT???";
+					NextButton.GetComponentInChildren<Text>(true).text = "???NEXT???";
 					whatNext = 0; ///nothing
 				}
 				else

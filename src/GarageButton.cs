@@ -22,6 +22,7 @@ public class GarageButton : MonoBehaviour {
 	void Update () {
         if (!Singleton<GarageData>.CheckInstance(true)) {
             Debug.LogError("No garage data!");
+            return;
         }
 
         if (m_ScrapIndicator != null) {

@@ -423,7 +423,7 @@ public class GarageData : Singleton<GarageData> {
         CStat[0, 1].BonusValue = 0;
 
         CStat[0,2].Name = "speed";
-        CStat[0,2].Description = ". Fighter is the fastest vehicle in game.";
+        CStat[0,2].Description = FighterStats[6] + ". Fighter is the fastest vehicle in game.";
         CStat[0,2].BaseValue = 4;
         CStat[0, 2].BonusValue = 0;
 

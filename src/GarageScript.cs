@@ -387,6 +387,8 @@ public class GarageScript : MonoBehaviour {
 
     void SelectColumnCommonResults()
     {
+        // A click selects here directly, so UpdateColumns must not select it again.
+        LastColumnIndex = ColumnIndex;
         UpdateColumnMarkerPosition();
         UpdateContentOnColumnChange();
 
@@ -426,6 +428,7 @@ public class GarageScript : MonoBehaviour {
 
     void SelectRowCommonResults()
     {
+        LastRowIndex = RowIndex;
         UpdateRowMarkerPosition();
         UpdateContentOnRowChange();
 

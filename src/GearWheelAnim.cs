@@ -30,7 +30,8 @@ public class GearWheelAnim : MonoBehaviour {
 
     public void StartWheelAnim()
     {
-        // Each call starts a new coroutine and keeps only the latest handle for StopWheelAnim.
+        // A running spin is stopped first, so StopWheelAnim always holds the only handle.
+        StopWheelAnim();
         wheelAnim = StartCoroutine(WheelAnim());
     }
 

@@ -91,14 +91,16 @@ public class HPBar : MonoBehaviour
 	{
 		FindRocketIndicator();
 
-		rocketIndicator.gameObject.SetActive(showHide);
+		if (rocketIndicator != null)
+			rocketIndicator.gameObject.SetActive(showHide);
 	}
 
 	public void ShowHideRamCrashIndicator(bool showHide)
 	{
 		FindRamCrashIndicator();
 
-		ramCrashIndicator.gameObject.SetActive(showHide);
+		if (ramCrashIndicator != null)
+			ramCrashIndicator.gameObject.SetActive(showHide);
 	}
 
 	/// <summary>

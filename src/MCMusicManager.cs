@@ -520,11 +520,13 @@ public class MCMusicManager : Singleton<MCMusicManager>
     }
 
     /// <summary>
-    /// The toggles and camera size are written whenever this object is destroyed.
+    /// The toggles and camera size are written when the kept instance is destroyed; a duplicate
+    /// never loaded them.
     /// </summary>
     void OnDestroy()
     {
-        Save();
+        if (instance == this)
+            Save();
         
     }
 

@@ -305,10 +305,10 @@ public class MadCarnageBase : MonoBehaviour
         IsoTanAlpha = Mathf.Tan((Mathf.PI / 180.0f) * IsoAlpha);
         if (isoMat == Matrix4x4.identity)
         {
-            // 54.746 is the complement, 90 - 35.264. Tilting by it and turning by -45 degrees
+            // 54.736 is the complement, 90 - 35.264. Tilting by it and turning by -45 degrees
             // about z gives the standard isometric view. The 0.70711 scale (1/sqrt(2)) shrinks a
             // grid diagonal back to unit length.
-            float alpha = 54.746f;
+            float alpha = 54.736f;
             Vector3 pos = Vector3.zero;
             Quaternion q1 = Quaternion.Euler(alpha, 0.0f, -45.0f);
             Vector3 scl = new Vector3(0.70711f, 0.70711f, 0.70711f);
@@ -318,7 +318,7 @@ public class MadCarnageBase : MonoBehaviour
         if (isoMat2 == Matrix4x4.identity)
         {
             // isoMat2 uses the same tilt without the 45 degree turn or the scaling.
-            float alpha = 54.746f;
+            float alpha = 54.736f;
             Vector3 pos = Vector3.zero;
             Quaternion q1 = Quaternion.Euler(alpha, 0.0f, 0.0f);
             Vector3 scl = Vector3.one;

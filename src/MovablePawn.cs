@@ -312,8 +312,8 @@ public class MovablePawn : Pawn
 
     private void OnDisable()
     {
-        // Runs only in a non-editor player that is not playing.
-        if (Application.isPlaying == false && !Application.isEditor)
+        // Runs only in the editor while it is not playing.
+        if (Application.isPlaying == false && Application.isEditor)
         {
             FindBoard();
             FixCurrentPosition();
@@ -323,7 +323,7 @@ public class MovablePawn : Pawn
 
     private void OnEnable()
     {
-        if (Application.isPlaying == false && !Application.isEditor)
+        if (Application.isPlaying == false && Application.isEditor)
         {
             FindBoard();
             FixCurrentPosition();
@@ -543,10 +543,10 @@ public class MovablePawn : Pawn
                     continue;
 
                 _moveVect.Set(_moveVectorX, _moveVectorY);
-                // The dot product of the two unit vectors is the cosine of the angle between them;
-                // the epsilon lets moves lying exactly on the steering limit pass despite float
-                // error.
-                float angle = Mathf.Acos(Vector2.Dot(_moveVect.normalized, _pseudoSpeedVector2Normalized));
+                // The dot product of the two unit vectors is the cosine of the angle between them,
+                // clamped because float error can push it past 1; the epsilon lets moves lying
+                // exactly on the steering limit pass despite float error.
+                float angle = Mathf.Acos(Mathf.Clamp(Vector2.Dot(_moveVect.normalized, _pseudoSpeedVector2Normalized), -1f, 1f));
                 bool angleIsCorrect = (angle < maxSteerAngleInRadians || Mathf.Abs(angle - maxSteerAngleInRadians) < Utils.FloatEpislon);
                 if (!angleIsCorrect)
                     continue;
@@ -696,7 +696,7 @@ public class MovablePawn : Pawn
             return carOnField;
         BoardPosition from = boardPosition;
         if (from == to)
-            return carOnField;
+            return null;
         Vector2 p1 = from.ToVector2();
         Vector2 p2 = to.ToVector2();
         foreach (Car car in board.GetMyCars(OwnerID))

@@ -356,6 +356,8 @@ public class SimpleCameraController : MonoBehaviour
     /// </summary>
     private void UpdateMaxCameraSize()
     {
+        if(levelBackgroundGfx == false)
+            return;
         maxCameraSize = levelBackgroundGfx.mySpriteWorldBounds.y * 0.5f;
         float maxWidth = maxCameraSize * myCamera.aspect;
         float worldWidth = levelBackgroundGfx.mySpriteWorldBounds.x * 0.5f;
@@ -387,6 +389,8 @@ public class SimpleCameraController : MonoBehaviour
     /// </summary>
     private void CheckCameraCurrentPos()
     {
+        if(levelBackgroundGfx == false)
+            return;
         Vector2 minSpritePos = levelBackgroundGfx.myMinSpriteWorldBounds;
         Vector2 maxSpritePos = levelBackgroundGfx.myMaxSpriteWorldBounds;
 

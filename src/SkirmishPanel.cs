@@ -211,7 +211,9 @@ public class SkirmishPanel : MonoBehaviour
 		int oldPlayer1Type = Player1Type;
 
 		// The slot is chosen by matching the focused object's name against the button names, so
-		// the two player buttons need distinct names.
+		// the two player buttons need distinct names. With nothing focused no slot changes.
+		if (EventSystem.current.currentSelectedGameObject == null)
+			return;
 		if (EventSystem.current.currentSelectedGameObject.name == Player0Button.name)
 		{
 			Player0Type = (Player0Type + 1) % (int)MCPlayerHID.AvatarEnum.Max;

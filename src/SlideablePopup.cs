@@ -120,6 +120,8 @@ public class SlideablePopup : GameHudPopup {
             yield return new WaitForEndOfFrame();
             dt += Time.deltaTime;
         }
+        // The loop ends before the curve reaches its end, so the authored alpha is set here.
+        m_Backdrop.color = new Color(m_Backdrop.color.r, m_Backdrop.color.g, m_Backdrop.color.b, m_BackdropDefaultAlpha);
     }
 
     private IEnumerator FadeBackdropOut() {
@@ -173,10 +175,13 @@ public class SlideablePopup : GameHudPopup {
         }
 
         // Only a slide-out that runs to the end deactivates the popup. A Show that stops it leaves
-        // the popup active.
+        // the popup active. A slide-in ends on the authored position, which the loop stops short of.
         if (direction < 0) {
             if (m_Backdrop) { m_Backdrop.gameObject.SetActive(false); }
             gameObject.SetActive(false);
+        }
+        else {
+            m_PopupOffset = m_DefaultPositionY;
         }
 
         m_FinishedSliding = true;

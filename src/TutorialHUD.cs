@@ -122,7 +122,7 @@ public class TutorialHUD : MonoBehaviour
 			StopCoroutine(turnOffHUD);
 
 		Show(fromEvent, newTextTop, newTextBottom, false);
-		turnOffHUD = StartCoroutine(TurnOffHUD(fromEvent, 2f));
+		turnOffHUD = StartCoroutine(TurnOffHUD(fromEvent, duration));
 	}
 
 	public void Hide(GameEvent fromEvent)

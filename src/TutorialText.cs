@@ -26,8 +26,9 @@ public class TutorialText : MonoBehaviour
 
     public void Show(ShowInfo showInfo)
     {
-        SetText(showInfo.Text);
+        // Activated first, so that Awake has found the text of a hint that started inactive.
         gameObject.SetActive(true);
+        SetText(showInfo.Text);
 
         // With no icon requested, the icon is reset, so one from an earlier hint is not left
         // showing.

@@ -33,6 +33,19 @@ public class DeviceTests
     }
 
     [Fact]
+    public void PadMenuButtonClosesThePauseMenuWithItsControlsPopup()
+    {
+        Play.Start(MCInput.Type.PadXBox, "Progress", "6");
+        Play.Run("pad right", "wait 1", "pad right", "pad right", "pad plus");
+        for (int i = 0; i < 7; i++)
+            Play.Run("stick down");
+        Assert.Contains("ControlsHelpText", Play.Run("pad right", "screen"));
+        string closed = Play.Run("pad plus", "screen");
+        Assert.DoesNotContain("ControlsHelpText", closed);
+        Assert.DoesNotContain("HideControls", closed);
+    }
+
+    [Fact]
     public void PadTurnsTheTutorialRulesPagesAndClosesThem()
     {
         Play.Start(MCInput.Type.PadXBox, "Progress", "2");
