@@ -55,8 +55,6 @@ public class ControlsButton : MonoBehaviour {
 		// The loop ends before the ratio reaches 1, so the final curve value is set here.
 		startPos.y = ShowYAnim.Evaluate(1);
 		this.transform.localPosition = startPos;
-
-		onOff =  true;
 		yield return null;
 	}
 
@@ -72,8 +70,6 @@ public class ControlsButton : MonoBehaviour {
 		}
 		startPos.y = ShowYAnim.Evaluate(0);
 		this.transform.localPosition = startPos;
-
-		onOff =  false;
 		yield return null;
 	}
 }
