@@ -4,7 +4,7 @@ using UnityEngine;
 public class FpsCounter : MonoBehaviour {
 	int FramesPerSec;
 	string fps;
-	float frequency = 1f;
+	float period = 1f;
 	[ShowOnly]
 	public int MinFPS = 1000;
 
@@ -42,7 +42,7 @@ public class FpsCounter : MonoBehaviour {
 			int lastFrameCount = Time.frameCount;
 			float lastTime = Time.realtimeSinceStartup;
 			// WaitForSeconds uses scaled time, but the span is measured in real time.
-			yield return new WaitForSeconds(frequency);
+			yield return new WaitForSeconds(period);
 			float timeSpan = Time.realtimeSinceStartup - lastTime;
 			int frameCount = Time.frameCount - lastFrameCount;
 			int newFps = Mathf.RoundToInt(frameCount / timeSpan);

@@ -18,9 +18,9 @@ public class LoadingProgressBar : MonoBehaviour
     public void SetValue(float progress)
     {
         // Progress sets the horizontal scale, so 0 is empty, 1 is full and 0.5 is half width.
-        var rect = bar.transform.localScale;
-        rect.x = progress;
-        bar.transform.localScale = rect;
+        var scale = bar.transform.localScale;
+        scale.x = progress;
+        bar.transform.localScale = scale;
     }
 
     private void Awake()
