@@ -670,8 +670,7 @@ public class MCPlayerHIDMouse : MCPlayerHID
     }
     public override Vector2 Axes()
     {
-        Vector2 v = Vector2.zero;
-        return v;
+        return Vector2.zero;
     }
     public override Vector2 RawAxes()
     {
