@@ -75,11 +75,11 @@ namespace Zalronex.Core
             return allocations;
         }
 
-        public static void SaveGarage(int a0, int a1, int a2, int upgradePoints)
+        public static void SaveGarage(int allocation0, int allocation1, int allocation2, int upgradePoints)
         {
-            SetInt(GarageCarKey + 0, a0);
-            SetInt(GarageCarKey + 1, a1);
-            SetInt(GarageCarKey + 2, a2);
+            SetInt(GarageCarKey + 0, allocation0);
+            SetInt(GarageCarKey + 1, allocation1);
+            SetInt(GarageCarKey + 2, allocation2);
             SetInt(GarageUpgradePointsKey, upgradePoints);
         }
 
