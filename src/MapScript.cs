@@ -92,11 +92,11 @@ public class MapScript : MonoBehaviour
     void Start()
 	{
         // Buttons must share this screen's event system for their sounds to respond.
-        if ((bool) GarageButtonSounds)
+        if (GarageButtonSounds)
             GarageButtonSounds.eventSystem = m_eventSystem;
-        if ((bool) StoryBookButton.GetComponent<ButtonSounds>())
+        if (StoryBookButton.GetComponent<ButtonSounds>())
             StoryBookButton.GetComponent<ButtonSounds>().eventSystem = m_eventSystem;
-        if ((bool) MenuButton)
+        if (MenuButton)
             MenuButton.eventSystem = m_eventSystem;
             
         // Activated here so its focus flag can be read in Update.
@@ -116,18 +116,18 @@ public class MapScript : MonoBehaviour
 
 		MCInput.OnOffEventSystem (m_eventSystem);
         storyBook.Stop();
-		ss ();
+		LinkMapButtons ();
 
 		// Delayed so the marker is set after GameManager has loaded progress.
 		Invoke ("SetDefaultLevelMarker", 0.5f);
 	}
 	
     
-	bool smsa;
-	void ss()
+	bool mapButtonsLinked;
+	void LinkMapButtons()
 	{
 		// Retried every frame until the map buttons exist, then linked once.
-		if (smsa)
+		if (mapButtonsLinked)
 			return;
             
 		List<TempMenuButton> mapbuttons = Singleton<GameManager>.Instance.TempMapButtons;
@@ -136,7 +136,7 @@ public class MapScript : MonoBehaviour
 			foreach (TempMenuButton t in mapbuttons){
 				t.SetMapScript(this);
 			}
-			smsa = true;
+			mapButtonsLinked = true;
 		}
 		 
 	}
@@ -145,7 +145,7 @@ public class MapScript : MonoBehaviour
 
     void Update()
 	{
-		ss ();
+		LinkMapButtons ();
         
 		// Input is ignored for the first 0.7 seconds after the screen opens.
 		if (levelSelectTimer < levelSelectTimeout)
@@ -261,11 +261,11 @@ public class MapScript : MonoBehaviour
 		// Book pages run up to progress-1, except at progress 21 where all 21 are shown.
 		if (Singleton<GameManager>.CheckInstance() && Singleton<GameManager>.Instance.PlayerProgress > 1)
 		{
-			int it = Singleton<GameManager>.Instance.PlayerProgress - 1;
+			int pageCount = Singleton<GameManager>.Instance.PlayerProgress - 1;
 			if(Singleton<GameManager>.Instance.PlayerProgress == 21)
-				it = 21;
+				pageCount = 21;
 
-            storyBook.Play(0, it);
+            storyBook.Play(0, pageCount);
 
             if (Singleton<MCMusicManager>.Instance)
                 MCMusicManager.PlayOneShot(Singleton<MCMusicManager>.Instance.AudioSourceAccept, 1f);
