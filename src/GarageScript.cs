@@ -710,11 +710,9 @@ public class GarageScript : MonoBehaviour {
         return index3;
     }
 
-    private int Indexes3ToIndex(IntVect i)
+    private int Indexes3ToIndex(IntVect indexes)
     {
-        int index = 0;
-        index = 8 * i.x + 2 * i.y + i.z;
-        return index;
+        return 8 * indexes.x + 2 * indexes.y + indexes.z;
     }
 
     private struct IntVect
