@@ -232,9 +232,9 @@ public class SkirmishPanel : MonoBehaviour
 	/// Click sound when the type changed, error sound when it did not, for example when
 	/// UpdateButtons reverted it.
 	/// </summary>
-	private void PlayPlayerSelectionSound(int oldPlayer, int newPlayer)
+	private void PlayPlayerSelectionSound(int oldPlayerType, int newPlayerType)
 	{
-		if (oldPlayer != newPlayer)
+		if (oldPlayerType != newPlayerType)
 		{
 			if (Singleton<MCMusicManager>.CheckInstance(true))
 				MCMusicManager.PlayOneShot(Singleton<MCMusicManager>.Instance.AudioSourceKlikB, 1f);
