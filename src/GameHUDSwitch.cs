@@ -38,24 +38,24 @@ public class GameHUDSwitch : MonoBehaviour {
 		if(waitDuration > 0f) {
 			yield return new WaitForSeconds(waitDuration);
 		}
-		Vector3 lea1 = nextTurnButtonInfo.transform.localEulerAngles;
-		Vector3 lea2 = pauseButtonInfo.transform.localEulerAngles;
+		Vector3 nextTurnAngles = nextTurnButtonInfo.transform.localEulerAngles;
+		Vector3 pauseAngles = pauseButtonInfo.transform.localEulerAngles;
 		for(float tm = 0; tm < showHideDuration; ) {
 			float ratio = tm / showHideDuration;
 			// The curve value turns next-turn from -90 toward 0 and pause from 90 toward 0. A
 			// curve value of 0.5 gives -45 and 45.
-			lea1.z = -90f + ac.Evaluate(ratio) * 90f;
-			nextTurnButtonInfo.transform.localEulerAngles = lea1;
-			lea2.z = 90f - ac.Evaluate(ratio) * 90f;
-			pauseButtonInfo.transform.localEulerAngles = lea2;
+			nextTurnAngles.z = -90f + ac.Evaluate(ratio) * 90f;
+			nextTurnButtonInfo.transform.localEulerAngles = nextTurnAngles;
+			pauseAngles.z = 90f - ac.Evaluate(ratio) * 90f;
+			pauseButtonInfo.transform.localEulerAngles = pauseAngles;
 			tm+=Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 		}
 		// The loop ends before the ratio reaches 1, so both panels are snapped to 0.
-		lea1.z = 0f;
-		nextTurnButtonInfo.transform.localEulerAngles = lea1;
-		lea2.z = 0f;
-		pauseButtonInfo.transform.localEulerAngles = lea2;
+		nextTurnAngles.z = 0f;
+		nextTurnButtonInfo.transform.localEulerAngles = nextTurnAngles;
+		pauseAngles.z = 0f;
+		pauseButtonInfo.transform.localEulerAngles = pauseAngles;
 		pauseButtonInfo.On();
 		yield return null;
 	}
@@ -67,22 +67,22 @@ public class GameHUDSwitch : MonoBehaviour {
 		pauseButtonInfo.Off();
 		yield return new WaitForSeconds( pauseButtonInfo.controls.showHideDuration );
 
-		Vector3 lea1 = nextTurnButtonInfo.transform.localEulerAngles;
-		Vector3 lea2 = pauseButtonInfo.transform.localEulerAngles;
+		Vector3 nextTurnAngles = nextTurnButtonInfo.transform.localEulerAngles;
+		Vector3 pauseAngles = pauseButtonInfo.transform.localEulerAngles;
 		for(float tm = 0; tm < showHideDuration; ) {
 			float ratio = tm / showHideDuration;
 			// The same curve turns next-turn toward -90 and pause toward 90.
-			lea1.z = ac.Evaluate(ratio) * -90f;
-			nextTurnButtonInfo.transform.localEulerAngles = lea1;
-			lea2.z = ac.Evaluate(ratio) * 90f;
-			pauseButtonInfo.transform.localEulerAngles = lea2;
+			nextTurnAngles.z = ac.Evaluate(ratio) * -90f;
+			nextTurnButtonInfo.transform.localEulerAngles = nextTurnAngles;
+			pauseAngles.z = ac.Evaluate(ratio) * 90f;
+			pauseButtonInfo.transform.localEulerAngles = pauseAngles;
 			tm+=Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 		}
-		lea1.z = -90f;
-		nextTurnButtonInfo.transform.localEulerAngles = lea1;
-		lea2.z = 90f;
-		pauseButtonInfo.transform.localEulerAngles = lea2;
+		nextTurnAngles.z = -90f;
+		nextTurnButtonInfo.transform.localEulerAngles = nextTurnAngles;
+		pauseAngles.z = 90f;
+		pauseButtonInfo.transform.localEulerAngles = pauseAngles;
 
 		yield return null;
 	}

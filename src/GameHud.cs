@@ -123,8 +123,8 @@ public class GameHud : MonoBehaviour {
     {
         if ( waitDuration > 0f ) { yield return new WaitForSeconds( waitDuration ); }
         
-        Vector3 lea1 = NextTurnButton.transform.localEulerAngles;
-        Vector3 lea2 = PauseButton.transform.localEulerAngles;
+        Vector3 nextTurnAngles = NextTurnButton.transform.localEulerAngles;
+        Vector3 pauseAngles = PauseButton.transform.localEulerAngles;
         
         float tm = 0f;
         // A zero or negative duration skips the loop and the buttons snap straight to their final
@@ -133,11 +133,11 @@ public class GameHud : MonoBehaviour {
         {
             float ratio = tm / showHideDuration;
             
-            lea1.z = -90f + ac.Evaluate( ratio ) * 90f;
-            NextTurnButton.transform.localEulerAngles = lea1;
+            nextTurnAngles.z = -90f + ac.Evaluate( ratio ) * 90f;
+            NextTurnButton.transform.localEulerAngles = nextTurnAngles;
 
-            lea2.z = 90f - ac.Evaluate( ratio ) * 90f;
-            PauseButton.transform.localEulerAngles = lea2;
+            pauseAngles.z = 90f - ac.Evaluate( ratio ) * 90f;
+            PauseButton.transform.localEulerAngles = pauseAngles;
             
             tm += Time.deltaTime;
             yield return new WaitForEndOfFrame();
@@ -145,11 +145,11 @@ public class GameHud : MonoBehaviour {
         
         // The loop stops short of ratio 1, so the final angle is written explicitly to land
         // exactly upright.
-        lea1.z = 0f;
-        NextTurnButton.transform.localEulerAngles = lea1;
+        nextTurnAngles.z = 0f;
+        NextTurnButton.transform.localEulerAngles = nextTurnAngles;
 
-        lea2.z = 0f;
-        PauseButton.transform.localEulerAngles = lea2;
+        pauseAngles.z = 0f;
+        PauseButton.transform.localEulerAngles = pauseAngles;
 
         // Only the pause button is switched on here; the next-turn button's state comes from
         // UpdateNextTurnButton.
@@ -164,22 +164,22 @@ public class GameHud : MonoBehaviour {
     /// </summary>
     private IEnumerator ShowAnimNextTurnButton()
     {
-        Vector3 lea1 = NextTurnButton.transform.localEulerAngles;
+        Vector3 nextTurnAngles = NextTurnButton.transform.localEulerAngles;
         
         float tm = 0f;
         while( tm < showHideDuration )
         {
             float ratio = tm / showHideDuration;
             
-            lea1.z = -90f + ac.Evaluate( ratio ) * 90f;
-            NextTurnButton.transform.localEulerAngles = lea1;
+            nextTurnAngles.z = -90f + ac.Evaluate( ratio ) * 90f;
+            NextTurnButton.transform.localEulerAngles = nextTurnAngles;
             
             tm += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
         
-        lea1.z = 0f;
-        NextTurnButton.transform.localEulerAngles = lea1;
+        nextTurnAngles.z = 0f;
+        NextTurnButton.transform.localEulerAngles = nextTurnAngles;
 
         yield return null;
     }
@@ -193,8 +193,8 @@ public class GameHud : MonoBehaviour {
 
         PauseButton.Off();// off pause button
 
-        Vector3 lea1 = NextTurnButton.transform.localEulerAngles;
-        Vector3 lea2 = PauseButton.transform.localEulerAngles;
+        Vector3 nextTurnAngles = NextTurnButton.transform.localEulerAngles;
+        Vector3 pauseAngles = PauseButton.transform.localEulerAngles;
 
         float tm = 0f;
         while( tm < showHideDuration )
@@ -203,21 +203,21 @@ public class GameHud : MonoBehaviour {
             
             // Mirror of ShowAnim: angles grow from 0 toward -90 and 90, which is where OnStart and
             // ShowAnim expect them to start.
-            lea1.z = ac.Evaluate( ratio ) * -90f;
-            NextTurnButton.transform.localEulerAngles = lea1;
+            nextTurnAngles.z = ac.Evaluate( ratio ) * -90f;
+            NextTurnButton.transform.localEulerAngles = nextTurnAngles;
 
-            lea2.z = ac.Evaluate( ratio ) * 90f;
-            PauseButton.transform.localEulerAngles = lea2;
+            pauseAngles.z = ac.Evaluate( ratio ) * 90f;
+            PauseButton.transform.localEulerAngles = pauseAngles;
 
             tm += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
 
-        lea1.z = -90f;
-        NextTurnButton.transform.localEulerAngles = lea1;
+        nextTurnAngles.z = -90f;
+        NextTurnButton.transform.localEulerAngles = nextTurnAngles;
 
-        lea2.z = 90f;
-        PauseButton.transform.localEulerAngles = lea2;
+        pauseAngles.z = 90f;
+        PauseButton.transform.localEulerAngles = pauseAngles;
 
         yield return null;
     }
@@ -230,22 +230,22 @@ public class GameHud : MonoBehaviour {
     {
         PauseButton.Off();// off pause button
 
-        Vector3 lea2 = PauseButton.transform.localEulerAngles;
+        Vector3 pauseAngles = PauseButton.transform.localEulerAngles;
         
         float tm = 0f;
         while( tm < showHideDuration )
         {
             float ratio = tm / showHideDuration;
 
-            lea2.z = ac.Evaluate( ratio ) * 90f;
-            PauseButton.transform.localEulerAngles = lea2;
+            pauseAngles.z = ac.Evaluate( ratio ) * 90f;
+            PauseButton.transform.localEulerAngles = pauseAngles;
             
             tm += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
         
-        lea2.z = 90f;
-        PauseButton.transform.localEulerAngles = lea2;
+        pauseAngles.z = 90f;
+        PauseButton.transform.localEulerAngles = pauseAngles;
         
         yield return null;
     }
@@ -373,22 +373,22 @@ public class GameHud : MonoBehaviour {
 		// tribe.
 		if( game != null && game.ActivePlayer != null && game.ActivePlayer.tribe != null )
         {
-			string shortName = string.Empty;
+			string turnText = string.Empty;
 			
 			if( game.IsSkirmish )
 			{
 				// Skirmish shows only the turn number; campaign also shows the active tribe's
 				// short name.
-				shortName = string.Format( "Turn - {0}", game.TurnNumber );
+				turnText = string.Format( "Turn - {0}", game.TurnNumber );
 			}
 			else
 			{
-				shortName = string.Format( "Turn - {0} / Player - {1}", game.TurnNumber, game.ActivePlayer.tribe.ShortName );
+				turnText = string.Format( "Turn - {0} / Player - {1}", game.TurnNumber, game.ActivePlayer.tribe.ShortName );
 			}
 			
 			Color cl = game.ActivePlayer.tribe.Color;
 				
-			turnInfoTextBackground.Set( TurnInfoText, shortName, cl );
+			turnInfoTextBackground.Set( TurnInfoText, turnText, cl );
         }
         else if( game != null )
         {
@@ -438,14 +438,14 @@ public class GameHud : MonoBehaviour {
             {
                 // Skips the car loop when the player or the car list is missing; the button then
                 // stays disabled.
-                bool forBreak = true;
+                bool hasCarList = true;
                 if (game.ActivePlayer == null || game.board.GetMyCars(game.ActivePlayer) == null)
                 {
-                    forBreak = false;
+                    hasCarList = false;
                     isInteractable = false;
                 }
 
-                if (forBreak)
+                if (hasCarList)
                 {
                     foreach (Car car in game.board.GetMyCars(game.ActivePlayer))
                     {
