@@ -117,12 +117,12 @@ public class TurnInfoTextBackground : MonoBehaviour
 
             if (!Utils.IsZero(distToMove))
             {
-                float hideDuration = Mathf.Abs(distToMove) / 108f * showHideDuration;
+                float showDuration = Mathf.Abs(distToMove) / 108f * showHideDuration;
 
                 float tm = 0;
-                while (tm < hideDuration)
+                while (tm < showDuration)
                 {
-                    float ratio = tm / hideDuration;
+                    float ratio = tm / showDuration;
                     ratio = ShowHideTimeMod.Evaluate(ratio);
 
                     pos = startPos;
