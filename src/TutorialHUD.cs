@@ -84,7 +84,7 @@ public class TutorialHUD : MonoBehaviour
         }
 	}
 
-    void SetCI2()
+    void UsePCContinueIndicator()
     {
         continueIndicatorSwitch.SetActive(false);
         continueIndicatorPC.SetActive(true);
@@ -110,7 +110,7 @@ public class TutorialHUD : MonoBehaviour
     }
 
     public void SetVisibilityContinueIndicator(bool showContinueIndicator) {
-        SetCI2();
+        UsePCContinueIndicator();
         continueIndicator.gameObject.SetActive(showContinueIndicator);
     }
 
