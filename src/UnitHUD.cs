@@ -184,13 +184,13 @@ public class UnitHUD : MonoBehaviour
 
 	private void UpdateLaunchRocketButton()
 	{
-		bool ret = false;
+		bool canLaunch = false;
 		// Only an active current car may fire; otherwise the button stays off.
 		if(game.CurrentCar && game.IsActive(game.CurrentCar))
 		{
-			ret = game.CurrentCar.CanLaunchRocket();
+			canLaunch = game.CurrentCar.CanLaunchRocket();
 		}
-		LaunchRocketButton.OnOff(ret);
+		LaunchRocketButton.OnOff(canLaunch);
 	}
 
 	public void OnLaunchRocketButtonClicked()
