@@ -36,7 +36,7 @@ public class HudSwitchRocketIcon : MonoBehaviour
             // Looks the Image up in children on first use and caches it; the lookup runs again
             // only if the cached one is destroyed.
             if (!myImage)
-                myImage = GetComponentInChildren<UnityEngine.UI.Image>() as Image;
+                myImage = GetComponentInChildren<UnityEngine.UI.Image>();
             return myImage;
         }
     }
