@@ -486,17 +486,17 @@ public class Car : MovablePawn
                 _moveVectorY = _purposePosY - cpy;
 
                 // Staying on the current field is never added as a move.
-                bool r0 =  // stop nie jest najlepszym ruchem
+                bool leavesField =  // stop nie jest najlepszym ruchem
                     (_purposePosX != cpx || _purposePosY != cpy);
 
-                if (!r0)
+                if (!leavesField)
                     continue;
 
                 // Speed limit, compared on squared lengths. A move of (2,1) has length² 5, so it
                 // passes only if MaxSpeedSqr is at least 5.
-                bool r1 =(_moveVectorX * _moveVectorX + _moveVectorY * _moveVectorY <= MaxSpeedSqr);
+                bool withinSpeed =(_moveVectorX * _moveVectorX + _moveVectorY * _moveVectorY <= MaxSpeedSqr);
 
-                if (!r1)
+                if (!withinSpeed)
                     continue;
 
                 _moveVect.Set(_moveVectorX, _moveVectorY);
@@ -504,15 +504,15 @@ public class Car : MovablePawn
                 // maxSteerAngleInRadians. The epsilon lets an angle that lands exactly on the
                 // limit through despite rounding.
                 float angle = Mathf.Acos(Mathf.Clamp(Vector2.Dot(_moveVect.normalized, this._pseudoSpeedVector2Normalized), -1f, 1f));
-                bool r2 =angle < maxSteerAngleInRadians || Mathf.Abs(angle - maxSteerAngleInRadians) < Utils.FloatEpislon;
+                bool withinSteer =angle < maxSteerAngleInRadians || Mathf.Abs(angle - maxSteerAngleInRadians) < Utils.FloatEpislon;
 
-                if (!r2)
+                if (!withinSteer)
                     continue;
 
                 // A field is added as a child move only if the path from the current field to it
                 // is clear for a pawn of this radius.
-                bool r3 =board.IsRoadClear(MyID, cpx, cpy, _purposePosX, _purposePosY, IgnoreObstaclesWhenMove, Radius);
-                if (r3)
+                bool roadClear =board.IsRoadClear(MyID, cpx, cpy, _purposePosX, _purposePosY, IgnoreObstaclesWhenMove, Radius);
+                if (roadClear)
                 {
                     move.AddChild(CreateMoveInfo(_purposePosX, _purposePosY, false));
                 }
@@ -614,7 +614,7 @@ public class Car : MovablePawn
     GameObject moveBezierGameObject;
     BezierCurve moveBezier;
     float maxStrengthDriftVariation = 60F;
-    float maxDriftBleBle = 0.2F;
+    float fullDriftOffset = 0.2F;
     GameObject driftGauger;
 
     public override void OnMoveBegin(PawnMoveData pmd)
@@ -744,39 +744,39 @@ public class Car : MovablePawn
             current.z = current.y / b.IsoTanAlpha;
             last.z = last.y / b.IsoTanAlpha;
 
-            Vector3 t = current - last;
+            Vector3 moveDelta = current - last;
             
-            float f = Utils.GetEuler3D(t, b.IsoXAxis);
+            float heading = Utils.GetEuler3D(moveDelta, b.IsoXAxis);
 
             if (driftGauger)
             {
-                float minSpeed = 0.5F;
-                float maxSpeed = 1.0F - minSpeed;
+                float minDriftStrength = 0.5F;
+                float driftStrengthRange = 1.0F - minDriftStrength;
 
                 // The drift strength grows with move length, from 0.5 up to a cap of 1.0 at a
                 // distance of 6. For example, a distance of 3 gives 0.5 + 0.5 * 0.5 = 0.75.
-                float s1 = minSpeed + Mathf.Min((currentMoveDist / 6.0F) * maxSpeed, maxSpeed);
-                float t1 = driftGauger.transform.InverseTransformPoint(p).y;
-                float s2 = maxStrengthDriftVariation * s1;
-                // The heading is bent toward the sideways offset and capped at s2. With s1 = 0.75,
-                // s2 = 60 * 0.75 = 45 degrees, and an offset of 0.1 gives min(45 * 0.1 / 0.2, 45)
-                // = 22.5 degrees.
-                float dif = Mathf.Min(s2 * (t1 / maxDriftBleBle), s2);
-                f -= dif;
+                float driftStrength = minDriftStrength + Mathf.Min((currentMoveDist / 6.0F) * driftStrengthRange, driftStrengthRange);
+                float sideOffset = driftGauger.transform.InverseTransformPoint(p).y;
+                float maxDriftAngle = maxStrengthDriftVariation * driftStrength;
+                // The heading is bent toward the sideways offset and capped at maxDriftAngle. With
+                // driftStrength = 0.75, maxDriftAngle = 60 * 0.75 = 45 degrees, and an offset of 0.1
+                // gives min(45 * 0.1 / 0.2, 45) = 22.5 degrees.
+                float driftAngle = Mathf.Min(maxDriftAngle * (sideOffset / fullDriftOffset), maxDriftAngle);
+                heading -= driftAngle;
             }
 
-            view.Angle = f;
+            view.Angle = heading;
             if (shadowView)
             {
-                shadowView.Angle = f;
+                shadowView.Angle = heading;
             }
 
             // The dust emitter is turned to face along this frame's screen-space motion, so the
             // trail follows the curve.
             Vector3 dirtDustParticleSystemT = transform.position - lastWorldPosition;
-            float yy = Utils.GetEuler(dirtDustParticleSystemT, Vector3.right);
+            float dustAngle = Utils.GetEuler(dirtDustParticleSystemT, Vector3.right);
             Vector3 euler = dirtDustParticleSystemAnchor.transform.eulerAngles;
-            euler.z = yy;
+            euler.z = dustAngle;
             dirtDustParticleSystemAnchor.transform.eulerAngles = euler;
 
             // The current position is stored as the starting point for the next step's heading
@@ -788,10 +788,10 @@ public class Car : MovablePawn
             Vector3 current = transform.position;
             Vector3 last = lastWorldPosition;
 
-            Vector3 t = current - last;
-            float f = Utils.GetEuler(t, new Vector2(1F, 0F));
-            Debug.Log(f.ToString("F3"));
-            view.Angle = f;
+            Vector3 moveDelta = current - last;
+            float heading = Utils.GetEuler(moveDelta, new Vector2(1F, 0F));
+            Debug.Log(heading.ToString("F3"));
+            view.Angle = heading;
 
             lastWorldPosition = transform.position;
         }
