@@ -649,11 +649,10 @@ public class Car : MovablePawn
             // The start handle points back toward the previous field and is scaled to 0.5 units.
             // The curve therefore leaves along the car's incoming direction, which carries its
             // momentum into the turn.
-            Vector3 bp1h2 = lastFieldPosition - fieldUnderLastFieldPosition;
-            float bp1h2m = bp1h2.magnitude;
-            float bp1h2k = 0.5F / bp1h2m;
-            Vector3 newbp1h2 = bp1h2 * bp1h2k;
-            bp1.handle1 = newbp1h2;
+            Vector3 startHandle = lastFieldPosition - fieldUnderLastFieldPosition;
+            float startHandleLength = startHandle.magnitude;
+            float startHandleScale = 0.5F / startHandleLength;
+            bp1.handle1 = startHandle * startHandleScale;
 
             BezierPoint bp2 = null;
             GameObject go2 = new GameObject("FinalPoint");
@@ -663,11 +662,10 @@ public class Car : MovablePawn
             bp2.curve = moveBezier;
             // The end handle lies along the straight line from start to target and is scaled to
             // 0.2 units, so the curve settles onto the target with only a short tangent.
-            Vector3 bp2h2 = finalPosition - fieldUnderLastFieldPosition;
-            float bp2h2m = bp2h2.magnitude;
-            float bp2h2k = 0.2F / bp2h2m;
-            Vector3 newbp2h2 = bp2h2 * bp2h2k;
-            bp2.handle2 = newbp2h2;
+            Vector3 endHandle = finalPosition - fieldUnderLastFieldPosition;
+            float endHandleLength = endHandle.magnitude;
+            float endHandleScale = 0.2F / endHandleLength;
+            bp2.handle2 = endHandle * endHandleScale;
 
             // The drift gauger sits at the start field with its local x axis along the straight
             // start-to-target line. In that frame, local y is the car's sideways offset from that
@@ -807,19 +805,19 @@ public class Car : MovablePawn
 
         FindView();
 
-        float dir2 = 0;
+        float angle = 0;
 
         if (target == BoardPosition.mOnes)
         {
             // The view and every weapon are turned to the same heading, so the weapon arcs follow
             // the car.
-            dir2 = GetCurrentSpeed().GetEuler(new BoardPosition(1, 0));
+            angle = GetCurrentSpeed().GetEuler(new BoardPosition(1, 0));
         }
         else
         {
-            dir2 = (target - boardPosition).GetEuler(new BoardPosition(1, 0));
+            angle = (target - boardPosition).GetEuler(new BoardPosition(1, 0));
         }
-        view.Angle = dir2;
+        view.Angle = angle;
         if (shadowView)
         {
             shadowView.Angle = view.Angle;
@@ -832,7 +830,7 @@ public class Car : MovablePawn
                 CarWeapon w = weapons[windex];
                 if (w)
                 {
-                    w.SetDirAngle(dir2);
+                    w.SetDirAngle(angle);
                 }
             }
         }
@@ -1103,10 +1101,9 @@ public class Car : MovablePawn
                 continue;
             }
 
-            BoardPosition __relativeTargetPosition = target.boardPosition;
-            BoardPosition _relativeTargetPosition = __relativeTargetPosition - this.boardPosition;
+            BoardPosition relativeTargetPosition = target.boardPosition - this.boardPosition;
 
-            float distToTarget = _relativeTargetPosition.LengthCartesian;
+            float distToTarget = relativeTargetPosition.LengthCartesian;
             bool closeEnough = distToTarget < w.Distance;
             if (!closeEnough)
             {
@@ -1117,37 +1114,36 @@ public class Car : MovablePawn
                 continue;
             }
 
-            BoardPosition __targetSpeed = GetCurrentSpeed();
-            BoardPosition _targetSpeed = new BoardPosition();
+            BoardPosition speed = GetCurrentSpeed();
+            BoardPosition weaponFacing = new BoardPosition();
             switch (w.dir)
             {
                 case CarWeapon.Dir.Front:
-                    _targetSpeed = __targetSpeed;
+                    weaponFacing = speed;
                     break;
                 case CarWeapon.Dir.Rear:
-                    _targetSpeed.x = -__targetSpeed.x;
-                    _targetSpeed.y = -__targetSpeed.y;
+                    weaponFacing.x = -speed.x;
+                    weaponFacing.y = -speed.y;
                     break;
                 case CarWeapon.Dir.Left:
                     // Left and Right rotate the speed by +90 and -90 degrees so the arc test uses
                     // the weapon's own facing.
-                    _targetSpeed.x = -__targetSpeed.y;
-                    _targetSpeed.y = +__targetSpeed.x;
+                    weaponFacing.x = -speed.y;
+                    weaponFacing.y = +speed.x;
                     break;
                 case CarWeapon.Dir.Right:
-                    _targetSpeed.x = +__targetSpeed.y;
-                    _targetSpeed.y = -__targetSpeed.x;
+                    weaponFacing.x = +speed.y;
+                    weaponFacing.y = -speed.x;
                     break;
             }
-            BoardPosition targetSpeed = _targetSpeed;
-            float angle = Vector2.Angle(_relativeTargetPosition.ToVector2(), targetSpeed.ToVector2());
-            bool closeEnough2 = angle < w.Angle;
-            if (!closeEnough2)
+            float angle = Vector2.Angle(relativeTargetPosition.ToVector2(), weaponFacing.ToVector2());
+            bool withinArc = angle < w.Angle;
+            if (!withinArc)
             {
-                closeEnough2 = Mathf.Abs(angle - w.Angle) < 0.00001F;
+                withinArc = Mathf.Abs(angle - w.Angle) < 0.00001F;
             }
 
-            if (closeEnough && closeEnough2)
+            if (closeEnough && withinArc)
             {
                 return w;
             }
@@ -1708,8 +1704,8 @@ public class Car : MovablePawn
         // The car is moved temporarily onto the candidate field, with its real position used as
         // the "last" position. GetCurrentSpeed then returns the move vector, which sets the weapon
         // directions. Both positions are restored at the end.
-        BoardPosition __save1 = boardPosition;
-        BoardPosition __save2 = lastBoardPosition;
+        BoardPosition savedBoardPosition = boardPosition;
+        BoardPosition savedLastBoardPosition = lastBoardPosition;
         bool restoreBoardPositions = false;
         if (boardPosition != moveInfo.Position)
         {
@@ -1732,10 +1728,9 @@ public class Car : MovablePawn
                     continue;
                 }
 
-                BoardPosition __relativeTargetPosition = field.Id;
-                BoardPosition _relativeTargetPosition = __relativeTargetPosition - boardPosition;
+                BoardPosition relativeTargetPosition = field.Id - boardPosition;
 
-                float distToTarget = _relativeTargetPosition.LengthCartesian;
+                float distToTarget = relativeTargetPosition.LengthCartesian;
                 // Range and angle tests accept equality within a tolerance, so a field exactly at
                 // a weapon's range or arc edge counts as under fire.
                 bool closeEnough = Utils.IsEqualOrLess(distToTarget, weapon.Distance);
@@ -1744,33 +1739,32 @@ public class Car : MovablePawn
                     continue;
                 }
 
-                BoardPosition __targetSpeed = GetCurrentSpeed();
+                BoardPosition speed = GetCurrentSpeed();
                 // The speed vector is rotated into each weapon's facing. For speed (1,0): Rear
                 // gives (-1,0), Left (-x,y swap) gives (0,1), and Right gives (0,-1).
-                BoardPosition _targetSpeed = new BoardPosition();
+                BoardPosition weaponFacing = new BoardPosition();
                 switch (weapon.dir)
                 {
                     case CarWeapon.Dir.Front:
-                        _targetSpeed = __targetSpeed;
+                        weaponFacing = speed;
                         break;
                     case CarWeapon.Dir.Rear:
-                        _targetSpeed.x = -__targetSpeed.x;
-                        _targetSpeed.y = -__targetSpeed.y;
+                        weaponFacing.x = -speed.x;
+                        weaponFacing.y = -speed.y;
                         break;
                     case CarWeapon.Dir.Left:
-                        _targetSpeed.x = -__targetSpeed.y;
-                        _targetSpeed.y = +__targetSpeed.x;
+                        weaponFacing.x = -speed.y;
+                        weaponFacing.y = +speed.x;
                         break;
                     case CarWeapon.Dir.Right:
-                        _targetSpeed.x = +__targetSpeed.y;
-                        _targetSpeed.y = -__targetSpeed.x;
+                        weaponFacing.x = +speed.y;
+                        weaponFacing.y = -speed.x;
                         break;
                 }
-                BoardPosition targetSpeed = _targetSpeed;
-                float angle = Vector2.Angle(_relativeTargetPosition.ToVector2(), targetSpeed.ToVector2());
-                bool closeEnough2 = Utils.IsEqualOrLess(angle, weapon.Angle);
+                float angle = Vector2.Angle(relativeTargetPosition.ToVector2(), weaponFacing.ToVector2());
+                bool withinArc = Utils.IsEqualOrLess(angle, weapon.Angle);
                 
-                if (closeEnough && closeEnough2)
+                if (closeEnough && withinArc)
                 {
                     // On an enemy car's field, the hit counts only if the first pawn along the
                     // bullet line is shootable and is standing on that field, meaning nothing
@@ -1801,8 +1795,8 @@ public class Car : MovablePawn
         }
         if (restoreBoardPositions)
         {
-            boardPosition = __save1;
-            lastBoardPosition = __save2;
+            boardPosition = savedBoardPosition;
+            lastBoardPosition = savedLastBoardPosition;
         }
     }
 
