@@ -1814,10 +1814,10 @@ public class Car : MovablePawn
 
         int cf = view.CurrentFrame;
 
-        Vector3 b = target.GetField().transform.position - GetField().transform.position;
-        float angle = Utils.GetEuler(b, Vector3.right);
+        Vector3 toTarget = target.GetField().transform.position - GetField().transform.position;
+        float angle = Utils.GetEuler(toTarget, Vector3.right);
 
-        float dist = b.magnitude;
+        float dist = toTarget.magnitude;
         ParticleSystem bullet = game.mcb.BulletsParticles.GetComponent<ParticleSystem>();
 
         // The bullet lifetime equals the field distance divided by the particle start speed, so
@@ -1897,13 +1897,13 @@ public class Car : MovablePawn
                     Debug.LogError(string.Format("WeaponFireOn: {0} {1} {2}",target,usedWeapon,usedWeapon.dir));
                 }
 
-                for (int l_r = 0; l_r < 3; l_r++)
+                for (int muzzle = 0; muzzle < 3; muzzle++)
                 {
                     GameObject gunFire = Instantiate(game.mcb.GunFireParticles);
                     weaponFireParticles.Add(gunFire);
                     gunFire.transform.SetParent(view.transform);
                     Transform frameObjectTransform = hpos.framesObjects[cf].transform;
-                    Transform xyzTransform = frameObjectTransform.Find(hlr + l_r);
+                    Transform xyzTransform = frameObjectTransform.Find(hlr + muzzle);
                     gunFire.transform.localPosition = xyzTransform.localPosition;
 
                     Vector3 q = gunFire.transform.eulerAngles;
