@@ -48,7 +48,7 @@ public class HPBar : MonoBehaviour
 		// Links sit 0.1 apart, starting half the row width left of center. For 4 HP, the offsets
 		// are -0.2, -0.1, 0 and 0.1.
 		float linkSize = 0.1f;
-		float totalSizeLng = (float)newMaxHP * linkSize;
+		float totalSizeLng = newMaxHP * linkSize;
 		float firstOffset = -(totalSizeLng * 0.5f);
 
 		for (int i = 0; i < newMaxHP; i++)
@@ -61,7 +61,7 @@ public class HPBar : MonoBehaviour
 			hpLinks.Add(spriteRenderer);
 			go.transform.SetParent(transform);
 			go.transform.localPosition = new Vector3(firstOffset, 0.0f, 0.0f);
-			firstOffset += 0.1f;
+			firstOffset += linkSize;
 		}
 
 		Set(newCurrentHP < 0 ? maxHP : newCurrentHP);

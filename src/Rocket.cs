@@ -166,7 +166,7 @@ public class Rocket : MovablePawn
         // Only the view is hidden; the rocket object itself stays active.
         this.view.gameObject.SetActive(false);
 
-        GameObject explosion = (GameObject)Instantiate(game.mcb.CarExplosionParticles);
+        GameObject explosion = Instantiate(game.mcb.CarExplosionParticles);
         explosion.transform.position = this.transform.position;
 
         DestroyObject(explosion, 5.0f);

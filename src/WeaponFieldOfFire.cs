@@ -50,14 +50,14 @@ public class WeaponFieldOfFire : MonoBehaviour
         this.transform.localScale = new Vector3(xDistance, xDistance, xDistance);
 
         // The arc is given in degrees and the shader takes radians, e.g. 45 becomes about 0.785.
-        inRad = (float)(Mathf.PI / 180f) * Angle;
+        inRad = (Mathf.PI / 180f) * Angle;
         mr.material.SetFloat("_Angle", inRad);
         // _r and _r2 are 2x2 rotation matrices, row by row, for +Angle and -Angle, marking the two
         // edges of the arc.
-        mr.material.SetVector("_r", new Vector4((float)Mathf.Cos(inRad), -(float)Mathf.Sin(inRad),
-                                                (float)Mathf.Sin(inRad), (float)Mathf.Cos(inRad)));
-        mr.material.SetVector("_r2", new Vector4((float)Mathf.Cos(-inRad), -(float)Mathf.Sin(-inRad),
-                                                (float)Mathf.Sin(-inRad), (float)Mathf.Cos(-inRad)));
+        mr.material.SetVector("_r", new Vector4(Mathf.Cos(inRad), -Mathf.Sin(inRad),
+                                                Mathf.Sin(inRad), Mathf.Cos(inRad)));
+        mr.material.SetVector("_r2", new Vector4(Mathf.Cos(-inRad), -Mathf.Sin(-inRad),
+                                                Mathf.Sin(-inRad), Mathf.Cos(-inRad)));
 
         mr.material.SetColor("_Color", color);
         mr.material.SetFloat("_BorderWidth", 0);
