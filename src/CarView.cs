@@ -62,9 +62,8 @@ public class CarView : MonoBehaviour
     {
         CheckRenderer();
 
-        float angleF = angle;
         float slice = 360f / frames.Length;
-        float frame = (angleF - slice * 0.5f) / slice;
+        float frame = (angle - slice * 0.5f) / slice;
 
         if (frame < 0)
             CurrentFrame = 0;

@@ -16,8 +16,8 @@ public class DamageValueText : MonoBehaviour
 
         Vector3 startPosition = startPos;
         float y = startPos.y;
-        float endY = (dir == 1) ? 1 : -1;
-        startPos.y = y + endY;
+        float yOffset = (dir == 1) ? 1 : -1;
+        startPos.y = y + yOffset;
         Vector3 finalPosition = startPos;
         Vector3 distToMove = finalPosition - startPosition;
         float speed = 1;

@@ -66,13 +66,13 @@ public class Rocket : MovablePawn
 
         view.Angle = angle;
 
-        int tsf = view.CurrentFrame;
+        int viewFrame = view.CurrentFrame;
         CarHeavyViewSetParticlesPos sp = game.mcb.rocketParticlePos;
         sp.Check();
 
         // The trail is moved to the nozzle point stored for the current view frame, so it follows
         // the sprite rotation.
-        trailParticleSystem.transform.localPosition = sp.framesObjects[tsf].transform.GetChild(0).localPosition;
+        trailParticleSystem.transform.localPosition = sp.framesObjects[viewFrame].transform.GetChild(0).localPosition;
 
     }
 
@@ -83,10 +83,10 @@ public class Rocket : MovablePawn
         // The default move is one speed step; an enemy car near that step overrides it with the
         // car's position.
         BoardPosition target = boardPosition + GetCurrentSpeed();
-        Car last_target = FindTarget(boardPosition + GetCurrentSpeed());
-        if (last_target != null)
+        Car targetCar = FindTarget(boardPosition + GetCurrentSpeed());
+        if (targetCar != null)
         {
-            target = last_target.boardPosition;
+            target = targetCar.boardPosition;
         }
 
         if (board.FieldExist(target))
@@ -134,13 +134,13 @@ public class Rocket : MovablePawn
     {
         Car closestCar = null;
         float minDistance = -1;
-        for (int dx = (int)nextBasePos.x - 1; dx <= nextBasePos.x + 1; dx++)
+        for (int fieldX = (int)nextBasePos.x - 1; fieldX <= nextBasePos.x + 1; fieldX++)
         {
-            for (int dy = (int)nextBasePos.y - 1; dy <= nextBasePos.y + 1; dy++)
+            for (int fieldY = (int)nextBasePos.y - 1; fieldY <= nextBasePos.y + 1; fieldY++)
             {
-                if (board.FieldExist(dx, dy))
+                if (board.FieldExist(fieldX, fieldY))
                 {
-                    BoardPosition t = new BoardPosition(dx, dy);
+                    BoardPosition t = new BoardPosition(fieldX, fieldY);
                     Pawn p = board.FindFirstPawnOnRoad(this, t, true);
 
                     if (p && p.Is(Pawn.Type.Car) && this.IsEnemy((Car)p))

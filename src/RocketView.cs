@@ -42,10 +42,10 @@ public class RocketView : MonoBehaviour
                                                  // 0-18 - 18
                                                  // 18-36 - 19
                                                  // 348-360 - 17
-        float df = (Angle - delta * 0.5f) / delta;
+        float frame = (Angle - delta * 0.5f) / delta;
         // Angles within half a frame of 0 or 360 both map to frame 0, so CeilToInt never goes past
         // the last frame.
-        if (df < 0.0f)
+        if (frame < 0.0f)
         {
             CurrentFrame = 0;
         }
@@ -56,7 +56,7 @@ public class RocketView : MonoBehaviour
         }
         else
         {
-            CurrentFrame = Mathf.CeilToInt(df);
+            CurrentFrame = Mathf.CeilToInt(frame);
         }
 
         // myRenderer sprite
