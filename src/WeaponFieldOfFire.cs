@@ -37,7 +37,7 @@ public class WeaponFieldOfFire : MonoBehaviour
     /// </summary>
     public void UpdateGfxParams()
     {
-        float inRad = 0, xDistance = 0;
+        float inRad = 0, diameter = 0;
         if (weapon)
         {
             Range = weapon.Distance;
@@ -46,8 +46,8 @@ public class WeaponFieldOfFire : MonoBehaviour
         }
 
         // Scale is the diameter, so a range of 2 gives scale 4.
-        xDistance = Range * 2;
-        this.transform.localScale = new Vector3(xDistance, xDistance, xDistance);
+        diameter = Range * 2;
+        this.transform.localScale = new Vector3(diameter, diameter, diameter);
 
         // The arc is given in degrees and the shader takes radians, e.g. 45 becomes about 0.785.
         inRad = (Mathf.PI / 180f) * Angle;
