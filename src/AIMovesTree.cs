@@ -158,8 +158,8 @@ public class GameState
     public GameMove gameMove;
     Vector2 _pseudoSpeedVector2;
     Vector2 _pseudoSpeedVector2Normalized;
-    int _purposePosX;
-    int _purposePosY;
+    int _targetPosX;
+    int _targetPosY;
     int _moveVectorX;
     int _moveVectorY;
     Vector2 _moveVect;
@@ -315,9 +315,9 @@ public class GameState
 
         var cssc = carStates.Count;
         CarState cs = null;
-        for (var ncsi = 0; ncsi < cssc; ++ncsi)
+        for (var i = 0; i < cssc; ++i)
         {
-            cs = carStates[ncsi];
+            cs = carStates[i];
 
             if (cs.dead)
                 continue;
@@ -330,12 +330,12 @@ public class GameState
             if (cs.alreadyMoved)
                 continue;
 
-            var csPosCurrAsBP = cs.current;
+            var currentPos = cs.current;
 
             {
                 _pseudoSpeedVector2.Set(
-                    csPosCurrAsBP.x - cs.from.x,
-                    csPosCurrAsBP.y - cs.from.y);
+                    currentPos.x - cs.from.x,
+                    currentPos.y - cs.from.y);
             }
             // For a car that has not moved, this is the zero vector, the dot product below is 0
             // and every candidate gets an angle of π/2.
@@ -344,26 +344,26 @@ public class GameState
             // Candidates are searched in a square of MoveRange around the point the car would
             // reach at its current speed. From (4,3) at speed (2,1) with MoveRange 1, this is x
             // 5..7 and y 3..5.
-            var posPred_x = csPosCurrAsBP.x + _pseudoSpeedVector2.x;
-            var posPred_y = csPosCurrAsBP.y + _pseudoSpeedVector2.y;
+            var predictedX = currentPos.x + _pseudoSpeedVector2.x;
+            var predictedY = currentPos.y + _pseudoSpeedVector2.y;
 
             var moveRange = cs.car.MoveRange;
             for (var loopX = -moveRange; loopX <= moveRange; ++loopX)
             {
                 for (var loopY = -moveRange; loopY <= moveRange; ++loopY)
                 {
-                    _purposePosX = (int)posPred_x + loopX;
-                    if (_purposePosX < 0 || _purposePosX >= game.board.sizeXY) continue;
+                    _targetPosX = (int)predictedX + loopX;
+                    if (_targetPosX < 0 || _targetPosX >= game.board.sizeXY) continue;
 
-                    _purposePosY = (int)posPred_y + loopY;
-                    if (_purposePosY < 0 || _purposePosY >= game.board.sizeXY) continue;
+                    _targetPosY = (int)predictedY + loopY;
+                    if (_targetPosY < 0 || _targetPosY >= game.board.sizeXY) continue;
 
-                    _moveVectorX = _purposePosX - csPosCurrAsBP.x;
-                    _moveVectorY = _purposePosY - csPosCurrAsBP.y;
+                    _moveVectorX = _targetPosX - currentPos.x;
+                    _moveVectorY = _targetPosY - currentPos.y;
 
                     // Staying put is not a move; ending the turn is offered only when nothing else
                     // is.
-                    if (_purposePosX == csPosCurrAsBP.x && _purposePosY == csPosCurrAsBP.y) //no move case
+                    if (_targetPosX == currentPos.x && _targetPosY == currentPos.y) //no move case
                         continue;
 
                     // Squared lengths avoid a square root. MaxSpeedSqr bounds the displacement
@@ -382,21 +382,21 @@ public class GameState
 
                     // This test checks the road against the board. The next one checks the
                     // simulated car positions of this state, which the board does not know.
-                    var isRoadClear = game.board.IsRoadClear(cs.car.MyID, (int)cs.current.x, (int)cs.current.y, _purposePosX, _purposePosY, false, cs.car.Radius);
+                    var isRoadClear = game.board.IsRoadClear(cs.car.MyID, cs.current.x, cs.current.y, _targetPosX, _targetPosY, false, cs.car.Radius);
 
                     if (isRoadClear == false)
                         continue;
 
                     // Coordinates are stored as sbyte, so the board must fit in -128..127.
-                    toBP.x = (sbyte)_purposePosX;
-                    toBP.y = (sbyte)_purposePosY;
-                    var foundAll = FindFirstMoveableOnRoad(cs, toBP, false, cs.car.Radius);
-                    if (foundAll != null)
+                    toBP.x = (sbyte)_targetPosX;
+                    toBP.y = (sbyte)_targetPosY;
+                    var blocker = FindFirstMoveableOnRoad(cs, toBP, false, cs.car.Radius);
+                    if (blocker != null)
                         continue;
 
-                    var posTo__ = new BoardPos(_purposePosX, _purposePosY);
-                    var posFrom = new BoardPos(csPosCurrAsBP.x, csPosCurrAsBP.y);
-                    GameMove gm = new GameMoveMove(posFrom, posTo__);
+                    var posTo = new BoardPos(_targetPosX, _targetPosY);
+                    var posFrom = new BoardPos(currentPos.x, currentPos.y);
+                    GameMove gm = new GameMoveMove(posFrom, posTo);
                     possibleMoves.Add(gm);
                 }
             }
@@ -471,8 +471,8 @@ public class GameState
                 // Vector2.Angle is unsigned, in degrees from 0 to 180, so weapon.Angle acts as
                 // half the cone width.
                 var angle = Vector2.Angle(distFromCarToTarget.ToVector2(), wFrontVec.ToVector2());
-                var shotInRange2 = Utils.IsEqualOrLess(angle, weapon.Angle);
-                if (shotInRange && shotInRange2)
+                var targetInCone = Utils.IsEqualOrLess(angle, weapon.Angle);
+                if (shotInRange && targetInCone)
                 {
                     var obstacle = game.board.FindObstacleOnRoad(myCS.current.ToBoardPosition(), otherCarState.current.ToBoardPosition(), true);
                     if (obstacle != null)
@@ -511,19 +511,19 @@ public class GameState
     /// </summary>
     CarState FindFirstMoveableOnRoad(CarState fromCarState, BoardPos to, bool isShot, float testRadius)
     {
-        int li_x = fromCarState.current.x;
-        int li_y = fromCarState.current.y;
+        int fromX = fromCarState.current.x;
+        int fromY = fromCarState.current.y;
 
-        int lT_x = to.x;
-        int lT_y = to.y;
+        int toX = to.x;
+        int toY = to.y;
 
         int posCheck_x = -1;
         int posCheck_y = -1;
 
         CarState csCheck = null;
 
-        var v1 = new Vector2(li_x, li_y);
-        var v2 = new Vector2(lT_x, lT_y);
+        var lineStart = new Vector2(fromX, fromY);
+        var lineEnd = new Vector2(toX, toY);
 
         var cssc = carStates.Count;
         for (var i = 0; i < cssc; ++i)
@@ -536,16 +536,16 @@ public class GameState
             posCheck_x = csCheck.current.x;
             posCheck_y = csCheck.current.y;
 
-            if ((posCheck_x < li_x - 1) && (posCheck_x < lT_x - 1))
+            if ((posCheck_x < fromX - 1) && (posCheck_x < toX - 1))
                 continue;
-            if ((posCheck_x > li_x + 1) && (posCheck_x > lT_x + 1))
+            if ((posCheck_x > fromX + 1) && (posCheck_x > toX + 1))
                 continue;
-            if ((posCheck_y < li_y - 1) && (posCheck_y < lT_y - 1))
+            if ((posCheck_y < fromY - 1) && (posCheck_y < toY - 1))
                 continue;
-            if ((posCheck_y > li_y + 1) && (posCheck_y > lT_y + 1))
+            if ((posCheck_y > fromY + 1) && (posCheck_y > toY + 1))
                 continue;
 
-            var distance = Utils.DistancePointLine2(csCheck.current.ToVector2(), v1, v2);
+            var distance = Utils.DistancePointLine2(csCheck.current.ToVector2(), lineStart, lineEnd);
             if (distance < testRadius + csCheck.car.Radius)
             {
                 return csCheck;
@@ -558,19 +558,19 @@ public class GameState
     List<CarState> FindMoveablesOnRoad(CarState fromCarState, BoardPos to, bool isShot, float testRadius)
     {
         List<CarState> ret = null;
-        int li_x = fromCarState.current.x;
-        int li_y = fromCarState.current.y;
+        int fromX = fromCarState.current.x;
+        int fromY = fromCarState.current.y;
 
-        int lT_x = to.x;
-        int lT_y = to.y;
+        int toX = to.x;
+        int toY = to.y;
 
         int posCheck_x = -1;
         int posCheck_y = -1;
 
         CarState csCheck = null;
 
-        var v1 = new Vector2(li_x, li_y);
-        var v2 = new Vector2(lT_x, lT_y);
+        var lineStart = new Vector2(fromX, fromY);
+        var lineEnd = new Vector2(toX, toY);
 
         var cssc = carStates.Count;
         for (var i = 0; i < cssc; ++i)
@@ -583,16 +583,16 @@ public class GameState
             posCheck_x = csCheck.current.x;
             posCheck_y = csCheck.current.y;
 
-            if ((posCheck_x < li_x - 1) && (posCheck_x < lT_x - 1))
+            if ((posCheck_x < fromX - 1) && (posCheck_x < toX - 1))
                 continue;
-            if ((posCheck_x > li_x + 1) && (posCheck_x > lT_x + 1))
+            if ((posCheck_x > fromX + 1) && (posCheck_x > toX + 1))
                 continue;
-            if ((posCheck_y < li_y - 1) && (posCheck_y < lT_y - 1))
+            if ((posCheck_y < fromY - 1) && (posCheck_y < toY - 1))
                 continue;
-            if ((posCheck_y > li_y + 1) && (posCheck_y > lT_y + 1))
+            if ((posCheck_y > fromY + 1) && (posCheck_y > toY + 1))
                 continue;
 
-            var distance = Utils.DistancePointLine2(csCheck.current.ToVector2(), v1, v2);
+            var distance = Utils.DistancePointLine2(csCheck.current.ToVector2(), lineStart, lineEnd);
             if (distance < testRadius + csCheck.car.Radius)
             {
                 if (ret == null)
