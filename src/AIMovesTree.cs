@@ -645,7 +645,7 @@ public class SimBoard
     void Simulate(TreeNode<GameState> gameStateNode)
     {
         var gameState = gameStateNode.Data;
-        var posRoadsCount = gameState.possibleMoves.Count;
+        var possibleMovesCount = gameState.possibleMoves.Count;
         // TurnNumber grows only on NextTurn, so the depth limit counts whole turns, not single
         // moves.
         if (numOfMoves < gameState.TurnNumber)
@@ -654,7 +654,7 @@ public class SimBoard
             return;
         }
 
-        for (var i = 0; i < posRoadsCount; ++i)
+        for (var i = 0; i < possibleMovesCount; ++i)
         {
             var move = gameState.possibleMoves[i];
             var gs = new GameState(gameState, move);
@@ -748,13 +748,13 @@ public class SimBoard
     /// Mirrors the tree as GameObjects under gsvgo for inspection. The root has no move and passes
     /// its children straight to gsvgo; descent stops at a NextTurn node.
     /// </summary>
-    void fff2(TreeNode<GameState> gsn, GameObject gsvgo)
+    void MirrorTree(TreeNode<GameState> gsn, GameObject gsvgo)
     {
         var gm = gsn.Data.gameMove;
         if (gm == null)
         {
             foreach (TreeNode<GameState> gsn2 in gsn.Children)
-                fff2(gsn2, gsvgo);
+                MirrorTree(gsn2, gsvgo);
 
             return;
         }
@@ -788,7 +788,7 @@ public class SimBoard
 
         if (canBreak == false)
             foreach (TreeNode<GameState> gsn2 in gsn.Children)
-                fff2(gsn2, go);
+                MirrorTree(gsn2, go);
     }
 
     /// <summary>
@@ -798,13 +798,13 @@ public class SimBoard
     private void MakeBestMoveFromFinalStates()
     {
         Game game = MadCarnageBase.GetInstance().GetGame();
-        var posRoadsCount = _finalStates.Count;
-        if (posRoadsCount == 0)
+        var finalStatesCount = _finalStates.Count;
+        if (finalStatesCount == 0)
             return;
 
         nextTurnStates.Clear();
 
-        for (var i = 0; i < posRoadsCount; ++i)
+        for (var i = 0; i < finalStatesCount; ++i)
         {
             var finalState = _finalStates[i];
             var nextTurnState = FindFirstNextTurnNode(finalState);
@@ -847,23 +847,23 @@ public class SimBoard
             }
         }
 
-        // Scores are never negative, so the first group always replaces -999 and found2 is never
+        // Scores are never negative, so the first group always replaces -999 and bestStates is never
         // empty here.
-        var found = -999f;
-        List<TreeNode<GameState>> found2 = new List<TreeNode<GameState>>();
+        var bestWorstCondition = -999f;
+        List<TreeNode<GameState>> bestStates = new List<TreeNode<GameState>>();
 
-        foreach (var fgsn_ in nextTurnStates)
+        foreach (var candidate in nextTurnStates)
         {
-            if (fgsn_.Data.WorstPlayersConditionInChildren[playerID] > found)
+            if (candidate.Data.WorstPlayersConditionInChildren[playerID] > bestWorstCondition)
             {
-                found2.Clear();
-                found2.Add(fgsn_);
-                found = fgsn_.Data.WorstPlayersConditionInChildren[playerID];
+                bestStates.Clear();
+                bestStates.Add(candidate);
+                bestWorstCondition = candidate.Data.WorstPlayersConditionInChildren[playerID];
             }
             else
-            if (Utils.IsEqual(found, fgsn_.Data.WorstPlayersConditionInChildren[playerID]))
+            if (Utils.IsEqual(bestWorstCondition, candidate.Data.WorstPlayersConditionInChildren[playerID]))
             {
-                found2.Add(fgsn_);
+                bestStates.Add(candidate);
             }
         }
 
@@ -871,41 +871,41 @@ public class SimBoard
 
         // Ties are broken by the lowest worst score the opponent reaches, then by the opponent's
         // score at the turn end itself.
-        List<TreeNode<GameState>> found3 = new List<TreeNode<GameState>>();
+        List<TreeNode<GameState>> lowestOpponentStates = new List<TreeNode<GameState>>();
 
-        found3.Add(found2[0]);
-        var f3 = found2[0].Data.WorstPlayersConditionInChildren[playerIDOpponent];
-        for (var f2i = 1; f2i < found2.Count; ++f2i)
+        lowestOpponentStates.Add(bestStates[0]);
+        var lowestOpponentCondition = bestStates[0].Data.WorstPlayersConditionInChildren[playerIDOpponent];
+        for (var i = 1; i < bestStates.Count; ++i)
         {
-            var fgsn_ = found2[f2i];
-            var f3_ = fgsn_.Data.WorstPlayersConditionInChildren[playerIDOpponent];
-            if (f3_ < f3)
+            var candidate = bestStates[i];
+            var opponentCondition = candidate.Data.WorstPlayersConditionInChildren[playerIDOpponent];
+            if (opponentCondition < lowestOpponentCondition)
             {
-                found3.Clear();
-                found3.Add(fgsn_);
-                f3 = f3_;
+                lowestOpponentStates.Clear();
+                lowestOpponentStates.Add(candidate);
+                lowestOpponentCondition = opponentCondition;
             }
             else
-            if (Utils.IsEqual(f3_, f3))
+            if (Utils.IsEqual(opponentCondition, lowestOpponentCondition))
             {
-                found3.Add(fgsn_);
+                lowestOpponentStates.Add(candidate);
             }
         }
 
-        TreeNode<GameState> found4 = null;
+        TreeNode<GameState> chosenState = null;
 
-        if (found3.Count == 1)
-            found4 = found3[0];
+        if (lowestOpponentStates.Count == 1)
+            chosenState = lowestOpponentStates[0];
         else
         {
-            found4 = found3[0];
-            var minPC = found4.Data.PlayersCondition[playerIDOpponent];
-            for (var f2i = 1; f2i < found3.Count; ++f2i)
+            chosenState = lowestOpponentStates[0];
+            var minPC = chosenState.Data.PlayersCondition[playerIDOpponent];
+            for (var i = 1; i < lowestOpponentStates.Count; ++i)
             {
-                if (minPC > found3[f2i].Data.PlayersCondition[playerIDOpponent])
+                if (minPC > lowestOpponentStates[i].Data.PlayersCondition[playerIDOpponent])
                 {
-                    found4 = found3[f2i];
-                    minPC = found4.Data.PlayersCondition[playerIDOpponent];
+                    chosenState = lowestOpponentStates[i];
+                    minPC = chosenState.Data.PlayersCondition[playerIDOpponent];
                 }
             }
         }
@@ -920,7 +920,7 @@ public class SimBoard
         // node has TurnNumber 1 and is skipped; the root has no move, and the loop stops before
         // it.
         List<GameMove> path = new List<GameMove>();
-        TreeNode<GameState> gsnc = found4;
+        TreeNode<GameState> gsnc = chosenState;
         GameState gs = null;
         do
         {
@@ -942,13 +942,13 @@ public class SimBoard
 
     private void MakeBestMoveFromFinalStates_test_strzelania_fightera()
     {
-        var posRoadsCount = _finalStates.Count;
-        if (posRoadsCount == 0)
+        var finalStatesCount = _finalStates.Count;
+        if (finalStatesCount == 0)
             return;
 
         nextTurnStates.Clear();
 
-        for (var i = 0; i < posRoadsCount; ++i)
+        for (var i = 0; i < finalStatesCount; ++i)
         {
             var finalState = _finalStates[i];
             var nextTurnState = FindFirstNextTurnNode(finalState);
@@ -973,22 +973,20 @@ public class SimBoard
             }
         }
 
-        var found = -999f;
-        TreeNode<GameState> found2 = null;
+        var bestWorstCondition = -999f;
+        TreeNode<GameState> bestState = null;
 
-        foreach (var fgsn_ in nextTurnStates)
+        foreach (var candidate in nextTurnStates)
         {
-            if (fgsn_.Data.WorstPlayersConditionInChildren[playerID] > found)
+            if (candidate.Data.WorstPlayersConditionInChildren[playerID] > bestWorstCondition)
             {
-                found2 = fgsn_;
-                found = found2.Data.WorstPlayersConditionInChildren[playerID];
+                bestState = candidate;
+                bestWorstCondition = bestState.Data.WorstPlayersConditionInChildren[playerID];
             }
         }
 
-        var found3 = found2;
-
         List<GameMove> path = new List<GameMove>();
-        TreeNode<GameState> gsnc = found3;
+        TreeNode<GameState> gsnc = bestState;
         GameState gs = null;
         do
         {
@@ -1013,32 +1011,32 @@ public class SimBoard
     /// </summary>
     void MakeRandomMoveFromFinalStates()
     {
-        var posRoadsCount = _finalStates.Count;
-        if (posRoadsCount == 0)
+        var finalStatesCount = _finalStates.Count;
+        if (finalStatesCount == 0)
             return;
 
-        List<TreeNode<GameState>> s = new List<TreeNode<GameState>>();
+        List<TreeNode<GameState>> bestStates = new List<TreeNode<GameState>>();
 
-        var found = _finalStates[0];
-        for (var i = 1; i < posRoadsCount; ++i)
+        var best = _finalStates[0];
+        for (var i = 1; i < finalStatesCount; ++i)
         {
-            var mid = _finalStates[i];
-            if (found.Data.EvaluateCondition(playerID) < mid.Data.EvaluateCondition(playerID))
+            var candidate = _finalStates[i];
+            if (best.Data.EvaluateCondition(playerID) < candidate.Data.EvaluateCondition(playerID))
             {
-                found = mid;
+                best = candidate;
             }
         }
 
-        for (var i = 0; i < posRoadsCount; ++i)
+        for (var i = 0; i < finalStatesCount; ++i)
         {
-            var mid = _finalStates[i];
-            if (Utils.IsEqual(found.Data.EvaluateCondition(playerID), mid.Data.EvaluateCondition(playerID)))
+            var candidate = _finalStates[i];
+            if (Utils.IsEqual(best.Data.EvaluateCondition(playerID), candidate.Data.EvaluateCondition(playerID)))
             {
-                s.Add(mid);
+                bestStates.Add(candidate);
             }
         }
 
-        var bestGSN = s[UnityEngine.Random.Range(0, s.Count)];
+        var bestGSN = bestStates[UnityEngine.Random.Range(0, bestStates.Count)];
 
         List<GameMove> path = new List<GameMove>();
 
