@@ -136,23 +136,23 @@ public class AIWaypoints : MonoBehaviour
         // Определить начальные координаты отсчета
 
 
-        BoardPosition buf1;
+        BoardPosition start;
         // Проверка последней точки
         if (Waypoints.Count > 0)
         {
             // Получить до
-            buf1 = Waypoints[Waypoints.Count - 1].To;
+            start = Waypoints[Waypoints.Count - 1].To;
         }
         else
         {
             // An empty queue starts the first point at the car's current board position.
-            buf1 = car.boardPosition;
+            start = car.boardPosition;
         }
 
 
 
         // Создать точку на основе координат движения и переданного поля
-        var createWaypoint = new CarWayPoint(this.car.board, buf1, newCarWayPointField.Id);
+        var createWaypoint = new CarWayPoint(this.car.board, start, newCarWayPointField.Id);
 
         // Goes through Add(CarWayPoint) so the board redraws right away.
         Add(createWaypoint);

@@ -532,8 +532,8 @@ public class DropZoneGamePhaseZero : MonoBehaviour
 
             int selectedCarTypeIdx = Random.Range(0, cartTypesToSelect.Count);
             Car car = CreateCar(forPlayerIndex, cartTypesToSelect[selectedCarTypeIdx], false);
-            BoardPosition firstFreeField = FindRandomFreeField(forPlayerIndex);
-            SetCarOnField(car, firstFreeField, false);
+            BoardPosition randomFreeField = FindRandomFreeField(forPlayerIndex);
+            SetCarOnField(car, randomFreeField, false);
         }
 
         Player enemyPlayer = game.GetNext(game.ActivePlayer);
@@ -570,8 +570,8 @@ public class DropZoneGamePhaseZero : MonoBehaviour
 
             int selectedCarTypeIdx = Random.Range(0, cartTypesToSelect.Count);
             Car car = CreateCar(forPlayerIndex, cartTypesToSelect[selectedCarTypeIdx], false);
-            BoardPosition firstFreeField = FindRandomFreeField(forPlayerIndex);
-            SetCarOnField(car, firstFreeField, false);
+            BoardPosition randomFreeField = FindRandomFreeField(forPlayerIndex);
+            SetCarOnField(car, randomFreeField, false);
 
             car.OnStart();
         }

@@ -58,9 +58,9 @@ public class MoveInfo
     public FieldUnderFireInfo FieldIsUnderFire(Field field)
     {
         if (fieldsUnderFire == null) return null;
-        foreach (var fields in fieldsUnderFire)
-            if (fields.car && fields.car.boardPosition == field.Id)
-                return fields;
+        foreach (var fieldInfo in fieldsUnderFire)
+            if (fieldInfo.car && fieldInfo.car.boardPosition == field.Id)
+                return fieldInfo;
         return null;
     }
 
