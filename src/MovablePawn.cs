@@ -267,11 +267,11 @@ public class MovablePawn : Pawn
         BoardPosition curSpeed = GetCurrentSpeed();
         Vector3 arrowPosition = board.GetWorldPos(boardPosition + board.GetMCBase().halfGridCellSize);
         BoardPosition to = boardPosition + curSpeed;
-        // buff equals curSpeed, so the arrow length is the rounded velocity length, for example
-        // (3,4) gives 5.
-        BoardPosition buff = to - boardPosition;
-        int length = Mathf.RoundToInt(buff.LengthCartesian);
-        float rot = Utils.GetEuler(buff.ToVector2(), Vector2.right);
+        // arrowVector equals curSpeed, so the arrow length is the rounded velocity length, for
+        // example (3,4) gives 5.
+        BoardPosition arrowVector = to - boardPosition;
+        int length = Mathf.RoundToInt(arrowVector.LengthCartesian);
+        float rot = Utils.GetEuler(arrowVector.ToVector2(), Vector2.right);
         if (currentSpeedArrow)
             currentSpeedArrow.Set(arrowPosition, length, rot);
     }
@@ -282,8 +282,7 @@ public class MovablePawn : Pawn
     /// </summary>
     public void CreateCurrentSpeedArrow()
     {
-        bool objectIsNull = !currentSpeedArrow;
-        if (objectIsNull)
+        if (!currentSpeedArrow)
         {
             if (!board)
             {
@@ -565,7 +564,7 @@ public class MovablePawn : Pawn
                             // Car obstacles are recorded before the non-car check, so
                             // LastObstacleCars also gets cars from roads blocked by other pawns.
                             Utils.SortPawns(obstacles);
-                            bool haveSolvent = true;
+                            bool onlyCars = true;
                             foreach (var o in obstacles)
                             {
                                 if (o.Is(Pawn.Type.Car))
@@ -584,11 +583,11 @@ public class MovablePawn : Pawn
                                     var ram = CreateMoveInfo(_purposePosX, _purposePosY, false);
                                     ram.Ramming = true;
                                     impossibleMoveToRam.Add(ram);
-                                    haveSolvent = false;
+                                    onlyCars = false;
                                     break;
                                 }
                             }
-                            if (haveSolvent)
+                            if (onlyCars)
                             {
                                 bool isEnemie = true;
                                 // Cars
@@ -753,7 +752,7 @@ public class MovablePawn : Pawn
     [HideInInspector] public float lastSearchDuration = -1;
     [HideInInspector] public float lastSearchDuration2 = -1;
     public int LastSearchDeep => lastSearchDeep;
-    float t3;
+    float searchDuration2;
     /// <summary>
     /// Depth 1 builds only the first level of moves. The fake root at lastBoardPosition supplies
     /// the initial velocity, and the search counters are reset to -1 afterwards.
@@ -768,12 +767,12 @@ public class MovablePawn : Pawn
         currentSearchDeep = 0;
         searchStartPosition = boardPosition;
         game.LastObstacleCars.Clear();
-        t3 = 0;
+        searchDuration2 = 0;
         float startTime = Time.realtimeSinceStartup;
         FindAllPossibleMoves(lastPos, movesTree, createAdditionalInfo);
         float endTime = Time.realtimeSinceStartup;
         lastSearchDuration = endTime - startTime;
-        lastSearchDuration2 = t3;
+        lastSearchDuration2 = searchDuration2;
         currentSearchDeep = -1;
         searchDeep = -1;
     }
