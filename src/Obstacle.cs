@@ -92,7 +92,7 @@ public class Obstacle : Pawn
             if (!or)
             {
                 MadCarnageBase mcb = this.board.GetMCBase();
-                GameObject replaceObject = (GameObject)Object.Instantiate(mcb.ObstacleReplacementPrefab);
+                GameObject replaceObject = Object.Instantiate(mcb.ObstacleReplacementPrefab);
                 replaceObject.transform.SetParent(this.transform);
                 replaceObject.transform.localPosition = Vector3.zero;
                 SpriteRenderer sr = replaceObject.GetComponent<SpriteRenderer>();
@@ -148,7 +148,7 @@ public class Obstacle : Pawn
         if (ExplodeOnDestroy)
         {
             this.gameObject.SetActive(false);
-            GameObject explosion = (GameObject)Instantiate(game.mcb.ObstacleDestroyParticles);
+            GameObject explosion = Instantiate(game.mcb.ObstacleDestroyParticles);
             explosion.transform.position = this.transform.position;
             // The particle object is removed after 5 seconds whatever happens to this obstacle,
             // which is already inactive.
