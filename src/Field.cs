@@ -107,11 +107,11 @@ public class Field : MonoBehaviour, BoardPosable {
 
     // The additional renderer is optional; when absent, calls with onAdditional true have no
     // renderer to write to.
-    Transform AdditionalSpriteRenderer = transform.Find("AdditionalSpriteRenderer");
+    Transform additionalTransform = transform.Find("AdditionalSpriteRenderer");
 
-    if(AdditionalSpriteRenderer) {
+    if(additionalTransform) {
 
-      myAdditionalSpriteRenderer = AdditionalSpriteRenderer.GetComponent<SpriteRenderer>();
+      myAdditionalSpriteRenderer = additionalTransform.GetComponent<SpriteRenderer>();
 
     }
 

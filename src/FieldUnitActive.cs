@@ -101,7 +101,7 @@ public class FieldUnitActive : MonoBehaviour {
   /// </summary>
   private IEnumerator FlowScale() {
 
-    float flowScale = 0.25f;
+    float flowAmplitude = 0.25f;
 
     float flowDuration = 1.5f;
 
@@ -124,7 +124,7 @@ public class FieldUnitActive : MonoBehaviour {
 
       newScale = Vector3.one;
 
-      newScale.x += Mathf.Abs(flowScale * ratio);
+      newScale.x += Mathf.Abs(flowAmplitude * ratio);
 
 
 

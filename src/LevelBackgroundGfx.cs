@@ -12,7 +12,7 @@ public class LevelBackgroundGfx : MonoBehaviour {
     [ShowOnly] public Vector2 mySpriteWorldBounds;
 
     void Awake() {
-        var extl = Vector3.zero;
+        var extents = Vector3.zero;
         mySpriteRenderer = GetComponent<SpriteRenderer>();
         
         if(mySpriteRenderer) {
@@ -20,11 +20,11 @@ public class LevelBackgroundGfx : MonoBehaviour {
 
             if(mySprite) {
                 mySpriteBounds = mySprite.bounds;
-                extl = mySpriteBounds.extents;
+                extents = mySpriteBounds.extents;
                 // Corners come from extents around the local origin, so they match the sprite only
                 // when its bounds are centred on the pivot.
-                myMaxSpriteWorldBounds = transform.localToWorldMatrix.MultiplyPoint(extl);
-                myMinSpriteWorldBounds = transform.localToWorldMatrix.MultiplyPoint(-extl);
+                myMaxSpriteWorldBounds = transform.localToWorldMatrix.MultiplyPoint(extents);
+                myMinSpriteWorldBounds = transform.localToWorldMatrix.MultiplyPoint(-extents);
                 // For example, extents of 5 by 3 at scale 2 give a world size of 20 by 12.
                 mySpriteWorldBounds = myMaxSpriteWorldBounds - myMinSpriteWorldBounds;
             }

@@ -79,15 +79,15 @@ public class Pawn : MonoBehaviour, BoardPosable
     /// </summary>
     public virtual void OnStart()
     {
-        float t1 = Time.realtimeSinceStartup;
+        float startTime = Time.realtimeSinceStartup;
         this.MyID = IDCounter;
         IDCounter++;
 
         FindBoard();
         FixCurrentPosition();
 
-        float t2 = Time.realtimeSinceStartup;
-        StartDuration += (t2 - t1);
+        float endTime = Time.realtimeSinceStartup;
+        StartDuration += (endTime - startTime);
     }
 
     protected void FindBoard()

@@ -21,9 +21,9 @@ public class SpeedArrowNodesRoot : MonoBehaviour {
   /// </summary>
   public void setLength(int newLength) {
 
-    foreach(SpeedArrowNode sing in nodes) {
+    foreach(SpeedArrowNode node in nodes) {
 
-      sing.gameObject.SetActive(true);
+      node.gameObject.SetActive(true);
 
     }
 
