@@ -232,29 +232,29 @@ public class GameEvent : MonoBehaviour
 	{
 	}
 
-	protected void SetOnField(GameObject gameObject, BoardPosition boardPos)
+	protected void SetOnField(GameObject marker, BoardPosition boardPos)
 	{
-		if (gameObject == null)
+		if (marker == null)
 		{
-			Debug.LogError(string.Format("{0} - SetMarkerOnPos(BoardPosition {1})", boardPos, gameObject));
+			Debug.LogError(string.Format("{0} - SetMarkerOnPos(BoardPosition {1})", boardPos, marker));
 			return;
 		}
 
 		// Activated before the field lookup, so a position with no field leaves the marker visible
 		// but not moved.
-		gameObject.gameObject.SetActive(true);
+		marker.gameObject.SetActive(true);
 
 		Field field = MadCarnageBase.GetInstance().GetBoard().GetField(boardPos);
 
 		if (field)
 		{
-			gameObject.transform.SetParent(field.transform);
+			marker.transform.SetParent(field.transform);
 			// Zero local position puts the marker at the field's origin.
-			gameObject.transform.localPosition = Vector3.zero;
+			marker.transform.localPosition = Vector3.zero;
 		}
 		else
 		{
-			Debug.LogError(string.Format("{0} - SetMarkerOnPos(BoardPosition {1})", boardPos, gameObject));
+			Debug.LogError(string.Format("{0} - SetMarkerOnPos(BoardPosition {1})", boardPos, marker));
 		}
 	}
 

@@ -72,8 +72,7 @@ public class GameEventBlockSlowDownField : GameEvent
 		base.OnHidePopup();
 
 		Game game = MadCarnageBase.Game;
-		int turn = (int)game.TurnNumber;
-		switch (turn)
+		switch (game.TurnNumber)
 		{
 		case 5:
 		{
