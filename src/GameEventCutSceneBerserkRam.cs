@@ -28,13 +28,13 @@ public class GameEventCutSceneBerserkRam : GameEvent
 			
 			StartCoroutine(WaitAndShowPopup(cameraMoveDuration));
 			
-			BoardPosition startCameraPos = new BoardPosition(cameraPosition.x, cameraPosition.y);
+			BoardPosition cameraTargetPos = new BoardPosition(cameraPosition.x, cameraPosition.y);
 			// The SetCamera entry packs two values per BoardPosition: cameraPosition.x and .y as
-			// the start, then cameraPosition.z and the duration. For example, (3, 4, 6) with 0.5
+			// the target, then cameraPosition.z and the duration. For example, (3, 4, 6) with 0.5
 			// gives (3,4) and (6,0.5).
-			BoardPosition endCameraPos = new BoardPosition(cameraPosition.z, cameraMoveDuration);
-			MoveNetData mnd2 = new MoveNetData(MoveNetData.Type.SetCamera, startCameraPos, endCameraPos);
-			game.OnPlayerMove(mnd2, true);
+			BoardPosition cameraSizeAndDuration = new BoardPosition(cameraPosition.z, cameraMoveDuration);
+			MoveNetData setCameraMnd = new MoveNetData(MoveNetData.Type.SetCamera, cameraTargetPos, cameraSizeAndDuration);
+			game.OnPlayerMove(setCameraMnd, true);
 		}
 	}
 	
@@ -103,23 +103,23 @@ public class GameEventCutSceneBerserkRam : GameEvent
 			
 			Vector3 curCameraPosition = mcb.cameraController.MyCameraPosition;
 			
-			Vector3 endCameraPosition = mcb.cameraController.MyCameraPosition;
+			Vector3 sizeAndDuration = mcb.cameraController.MyCameraPosition;
 			if (Singleton<MCMusicManager>.Instance)
 			{
 				// The x slot carries the stored camera size. When no MCMusicManager instance
 				// exists, the current x is kept.
-				endCameraPosition.x = Singleton<MCMusicManager>.Instance.LastCameraSize;
+				sizeAndDuration.x = Singleton<MCMusicManager>.Instance.LastCameraSize;
 			}
 			// The y slot appears to carry the move duration, as in the entry packed earlier; here
 			// it is 0.5.
-			endCameraPosition.y = 0.5f;
+			sizeAndDuration.y = 0.5f;
 			
-			BoardPosition startCameraPos = new BoardPosition(curCameraPosition.x, curCameraPosition.y);
-			BoardPosition endCameraPos = new BoardPosition(endCameraPosition.x, endCameraPosition.y);
+			BoardPosition cameraTargetPos = new BoardPosition(curCameraPosition.x, curCameraPosition.y);
+			BoardPosition cameraSizeAndDuration = new BoardPosition(sizeAndDuration.x, sizeAndDuration.y);
 			
-			MoveNetData mnd2 = new MoveNetData(MoveNetData.Type.SetCamera, startCameraPos, endCameraPos);
+			MoveNetData setCameraMnd = new MoveNetData(MoveNetData.Type.SetCamera, cameraTargetPos, cameraSizeAndDuration);
 			
-			mcb.GetGame().OnPlayerMove(mnd2, false);
+			mcb.GetGame().OnPlayerMove(setCameraMnd, false);
 		}
 	}
 	

@@ -27,15 +27,15 @@ public class GameEventCutSceneBoss : GameEvent
 		
 		StartCoroutine(WaitAndShowHudTutorial(cameraMoveDuration));
 		
-		BoardPosition startCameraPos = new BoardPosition(finishPosition.x, finishPosition.y);
+		BoardPosition cameraTargetPos = new BoardPosition(finishPosition.x, finishPosition.y);
 		// Same packing as in the berserk scene: finishPosition x and y, then z and the one-second
 		// duration.
-		BoardPosition endCameraPos = new BoardPosition(finishPosition.z, cameraMoveDuration);
-		MoveNetData mnd2 = new MoveNetData(MoveNetData.Type.SetCamera, startCameraPos, endCameraPos);
-		game.OnPlayerMove(mnd2, false);
+		BoardPosition cameraSizeAndDuration = new BoardPosition(finishPosition.z, cameraMoveDuration);
+		MoveNetData setCameraMnd = new MoveNetData(MoveNetData.Type.SetCamera, cameraTargetPos, cameraSizeAndDuration);
+		game.OnPlayerMove(setCameraMnd, false);
 
-		MoveNetData mnd3 = new MoveNetData(MoveNetData.Type.WaitForUserBreak);
-		game.OnPlayerMove(mnd3, false);
+		MoveNetData userBreakMnd = new MoveNetData(MoveNetData.Type.WaitForUserBreak);
+		game.OnPlayerMove(userBreakMnd, false);
 	}
 	
 	IEnumerator WaitAndShowHudTutorial(float waitDuration)
@@ -81,18 +81,18 @@ public class GameEventCutSceneBoss : GameEvent
 			{
 				Vector3 character_pos = game.CurrentCar.transform.position;
 				
-				Vector3 endCameraPosition = mcb.cameraController.MyCameraPosition;
-				endCameraPosition.x = Singleton<MCMusicManager>.Instance.LastCameraSize;
-				endCameraPosition.y = 1.0f;
+				Vector3 sizeAndDuration = mcb.cameraController.MyCameraPosition;
+				sizeAndDuration.x = Singleton<MCMusicManager>.Instance.LastCameraSize;
+				sizeAndDuration.y = 1.0f;
 				
-				// The start point is the current car's world position; its x and y go into the
-				// start slot.
-				BoardPosition startCameraPos = new BoardPosition(character_pos.x, character_pos.y);
-				BoardPosition endCameraPos = new BoardPosition(endCameraPosition.x, endCameraPosition.y);
+				// The target point is the current car's world position; its x and y go into the
+				// target slot.
+				BoardPosition cameraTargetPos = new BoardPosition(character_pos.x, character_pos.y);
+				BoardPosition cameraSizeAndDuration = new BoardPosition(sizeAndDuration.x, sizeAndDuration.y);
 				
-				MoveNetData mnd2 = new MoveNetData(MoveNetData.Type.SetCamera, startCameraPos, endCameraPos);
+				MoveNetData setCameraMnd = new MoveNetData(MoveNetData.Type.SetCamera, cameraTargetPos, cameraSizeAndDuration);
 				
-				mcb.GetGame().OnPlayerMove(mnd2, false);
+				mcb.GetGame().OnPlayerMove(setCameraMnd, false);
 			}
 		}
 	}

@@ -29,13 +29,13 @@ public class GameEventCutSceneHeavyFire : GameEvent
 		
 		StartCoroutine(WaitAndShowHudTutorial(cameraMoveDuration));
 		
-		BoardPosition startCameraPos = new BoardPosition(finishPosition.x, finishPosition.y);
-		BoardPosition endCameraPos = new BoardPosition(finishPosition.z, cameraMoveDuration);
-		MoveNetData mnd2 = new MoveNetData(MoveNetData.Type.SetCamera, startCameraPos, endCameraPos);
-		game.OnPlayerMove(mnd2, false);
+		BoardPosition cameraTargetPos = new BoardPosition(finishPosition.x, finishPosition.y);
+		BoardPosition cameraSizeAndDuration = new BoardPosition(finishPosition.z, cameraMoveDuration);
+		MoveNetData setCameraMnd = new MoveNetData(MoveNetData.Type.SetCamera, cameraTargetPos, cameraSizeAndDuration);
+		game.OnPlayerMove(setCameraMnd, false);
 
-		MoveNetData mnd3 = new MoveNetData(MoveNetData.Type.WaitForUserBreak);
-		game.OnPlayerMove(mnd3, false);
+		MoveNetData userBreakMnd = new MoveNetData(MoveNetData.Type.WaitForUserBreak);
+		game.OnPlayerMove(userBreakMnd, false);
 	}
 
 	IEnumerator WaitAndShowHudTutorial(float waitDuration)
@@ -115,16 +115,16 @@ public class GameEventCutSceneHeavyFire : GameEvent
 				
 				Vector3 curCameraPosition = mcb.cameraController.MyCameraPosition;
 				
-				Vector3 endCameraPosition = mcb.cameraController.MyCameraPosition;
-				endCameraPosition.x = Singleton<MCMusicManager>.Instance.LastCameraSize;
-				endCameraPosition.y = 0.5f;
+				Vector3 sizeAndDuration = mcb.cameraController.MyCameraPosition;
+				sizeAndDuration.x = Singleton<MCMusicManager>.Instance.LastCameraSize;
+				sizeAndDuration.y = 0.5f;
 				
-				BoardPosition startCameraPos = new BoardPosition(curCameraPosition.x, curCameraPosition.y);
-				BoardPosition endCameraPos = new BoardPosition(endCameraPosition.x, endCameraPosition.y);
+				BoardPosition cameraTargetPos = new BoardPosition(curCameraPosition.x, curCameraPosition.y);
+				BoardPosition cameraSizeAndDuration = new BoardPosition(sizeAndDuration.x, sizeAndDuration.y);
 				
-				MoveNetData mnd2 = new MoveNetData(MoveNetData.Type.SetCamera, startCameraPos, endCameraPos);
+				MoveNetData setCameraMnd = new MoveNetData(MoveNetData.Type.SetCamera, cameraTargetPos, cameraSizeAndDuration);
 				
-				mcb.GetGame().OnPlayerMove(mnd2, false);
+				mcb.GetGame().OnPlayerMove(setCameraMnd, false);
 			}
 			SetExpired();
 		}
