@@ -72,9 +72,9 @@ public class GameEventTutorialMoveAndShot : GameEvent
                 else
                 {
                     MadCarnageBase mcb = MadCarnageBase.GetInstance();
-                    TutorialText.ShowInfo outShowInfo = new TutorialText.ShowInfo( "Great!\nNow attack!" );
-                    TutorialText.ShowInfo innShowInfo = new TutorialText.ShowInfo( "Click the enemy in range" );
-                    mcb.hudTutorial.Show( this, outShowInfo, innShowInfo );
+                    TutorialText.ShowInfo topShowInfo = new TutorialText.ShowInfo( "Great!\nNow attack!" );
+                    TutorialText.ShowInfo bottomShowInfo = new TutorialText.ShowInfo( "Click the enemy in range" );
+                    mcb.hudTutorial.Show( this, topShowInfo, bottomShowInfo );
                     // The move marker is swapped for one on the enemy to be shot.
                     DestroyMoveTargetMarker();
                     targetFieldMarker = Instantiate( targetFieldMarkerPrefab );

@@ -187,9 +187,9 @@ public class MadCarnageBase : MonoBehaviour
                 Debug.LogError("MadCarnageBase.Awake => nie ma Game...");
         }
         GamePauseMenu.Init();
-        var buttonSource = GetComponent<ButtonSounds>();
-        if (buttonSource) {
-            buttonSource.eventSystem = m_eventSystem;
+        var buttonSounds = GetComponent<ButtonSounds>();
+        if (buttonSounds) {
+            buttonSounds.eventSystem = m_eventSystem;
         }
     }
 
@@ -310,9 +310,9 @@ public class MadCarnageBase : MonoBehaviour
             // grid diagonal back to unit length.
             float alpha = 54.736f;
             Vector3 pos = Vector3.zero;
-            Quaternion q1 = Quaternion.Euler(alpha, 0.0f, -45.0f);
+            Quaternion rotation = Quaternion.Euler(alpha, 0.0f, -45.0f);
             Vector3 scl = new Vector3(0.70711f, 0.70711f, 0.70711f);
-            isoMat.SetTRS(pos, q1, scl);
+            isoMat.SetTRS(pos, rotation, scl);
         }
 
         if (isoMat2 == Matrix4x4.identity)
@@ -320,9 +320,9 @@ public class MadCarnageBase : MonoBehaviour
             // isoMat2 uses the same tilt without the 45 degree turn or the scaling.
             float alpha = 54.736f;
             Vector3 pos = Vector3.zero;
-            Quaternion q1 = Quaternion.Euler(alpha, 0.0f, 0.0f);
+            Quaternion rotation = Quaternion.Euler(alpha, 0.0f, 0.0f);
             Vector3 scl = Vector3.one;
-            isoMat2.SetTRS(pos, q1, scl);
+            isoMat2.SetTRS(pos, rotation, scl);
         }
         // IsoXAxis is where the world unit x vector lands after the isometric transform, used as
         // the on-screen direction of the grid x axis.
