@@ -158,8 +158,8 @@ public class GameState
     public GameMove gameMove;
     Vector2 _pseudoSpeedVector2;
     Vector2 _pseudoSpeedVector2Normalized;
-    int _targetPosX;
-    int _targetPosY;
+    int _purposePosX;
+    int _purposePosY;
     int _moveVectorX;
     int _moveVectorY;
     Vector2 _moveVect;
@@ -352,18 +352,18 @@ public class GameState
             {
                 for (var loopY = -moveRange; loopY <= moveRange; ++loopY)
                 {
-                    _targetPosX = (int)predictedX + loopX;
-                    if (_targetPosX < 0 || _targetPosX >= game.board.sizeXY) continue;
+                    _purposePosX = (int)predictedX + loopX;
+                    if (_purposePosX < 0 || _purposePosX >= game.board.sizeXY) continue;
 
-                    _targetPosY = (int)predictedY + loopY;
-                    if (_targetPosY < 0 || _targetPosY >= game.board.sizeXY) continue;
+                    _purposePosY = (int)predictedY + loopY;
+                    if (_purposePosY < 0 || _purposePosY >= game.board.sizeXY) continue;
 
-                    _moveVectorX = _targetPosX - currentPos.x;
-                    _moveVectorY = _targetPosY - currentPos.y;
+                    _moveVectorX = _purposePosX - currentPos.x;
+                    _moveVectorY = _purposePosY - currentPos.y;
 
                     // Staying put is not a move; ending the turn is offered only when nothing else
                     // is.
-                    if (_targetPosX == currentPos.x && _targetPosY == currentPos.y) //no move case
+                    if (_purposePosX == currentPos.x && _purposePosY == currentPos.y) //no move case
                         continue;
 
                     // Squared lengths avoid a square root. MaxSpeedSqr bounds the displacement
@@ -382,19 +382,19 @@ public class GameState
 
                     // This test checks the road against the board. The next one checks the
                     // simulated car positions of this state, which the board does not know.
-                    var isRoadClear = game.board.IsRoadClear(cs.car.MyID, cs.current.x, cs.current.y, _targetPosX, _targetPosY, false, cs.car.Radius);
+                    var isRoadClear = game.board.IsRoadClear(cs.car.MyID, cs.current.x, cs.current.y, _purposePosX, _purposePosY, false, cs.car.Radius);
 
                     if (isRoadClear == false)
                         continue;
 
                     // Coordinates are stored as sbyte, so the board must fit in -128..127.
-                    toBP.x = (sbyte)_targetPosX;
-                    toBP.y = (sbyte)_targetPosY;
+                    toBP.x = (sbyte)_purposePosX;
+                    toBP.y = (sbyte)_purposePosY;
                     var blocker = FindFirstMoveableOnRoad(cs, toBP, false, cs.car.Radius);
                     if (blocker != null)
                         continue;
 
-                    var posTo = new BoardPos(_targetPosX, _targetPosY);
+                    var posTo = new BoardPos(_purposePosX, _purposePosY);
                     var posFrom = new BoardPos(currentPos.x, currentPos.y);
                     GameMove gm = new GameMoveMove(posFrom, posTo);
                     possibleMoves.Add(gm);

@@ -808,7 +808,7 @@ public class Game : MonoBehaviour
             player.gameStat.AverageSpeed = player.gameStat.Rounds > 0 ? player.gameStat.DrivenGrids / player.gameStat.Rounds : 0f;
         }
         mcb.UpdateHUD();
-        mcb.Game_Result_MessageBox_ASDF.Show(this, has0 ? 0 : has1 ? 1 : 999);
+        mcb.GameResultMessageBox.Show(this, has0 ? 0 : has1 ? 1 : 999);
         return true;
     }
 

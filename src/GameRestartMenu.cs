@@ -35,7 +35,7 @@ public class GameRestartMenu : GameHudPopup
 		if (startedFromPauseMenu)
 			mcb.GamePauseMenu.OnResetWindowClose();
 		else
-			mcb.Game_Result_MessageBox_ASDF.OnResetWindowClose();
+			mcb.GameResultMessageBox.OnResetWindowClose();
 
 		restartMenuPanel.Hide();
 	}

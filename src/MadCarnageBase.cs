@@ -213,7 +213,7 @@ public class MadCarnageBase : MonoBehaviour
         get { return m_gameRestartMenu; }
     }
 
-    public GameResultMessageBoxJEBANARASA Game_Result_MessageBox_ASDF
+    public GameResultMessageBoxJEBANARASA GameResultMessageBox
     {
         get { return m_gameResultBox_ASDF; }
     }
